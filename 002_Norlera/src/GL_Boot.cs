@@ -1,0 +1,21 @@
+using UnityEngine;
+
+#if UNITY_EDITOR
+using UnityEditor;
+#endif
+
+using EnchModel;
+using EnchSerializer;
+
+public class GL_Boot : MonoBehaviour 
+{
+	public Scenes_Ench levelName;
+
+	void Start()
+	{
+		if(!DataController.Instance.DEBUG_DataReset)
+		{
+			Application.LoadLevel(levelName.ToString());
+		}
+	}
+}

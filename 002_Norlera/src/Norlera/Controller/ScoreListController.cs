@@ -1,0 +1,13 @@
+using Norlera.Model;
+using Norlera.View;
+
+namespace Norlera.Controller
+{
+	/// <summary>
+	/// Holds no members; it only declares the type.
+	/// </summary>
+	public class ScoreListController
+	{
+		
+	}
+}

@@ -1,0 +1,5 @@
+/// <summary>
+/// Internal and empty; it declares no members.
+/// </summary>
+internal class en {
+}
