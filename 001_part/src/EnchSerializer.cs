@@ -118,19 +118,19 @@ public sealed class EnchSerializer : TypeModel {
             }
         }
         bool tmp2 = obj.IsTaken;
-        if (tmp2) { ProtoWriter.WriteFieldHeader(2, WireType.Varint, writer); ProtoWriter.WriteBoolean(tmp2, writer); }
+        if (tmp2) { ProtoWriter.WriteFieldHeader(2, WireType.Variant, writer); ProtoWriter.WriteBoolean(tmp2, writer); }
         string tmp3 = obj.Name;
         // An empty string is not null, so it is still written. Only a null Name is omitted.
         if (null != tmp3) { ProtoWriter.WriteFieldHeader(3, WireType.String, writer); ProtoWriter.WriteString(tmp3, writer); }
         ushort tmp4 = obj.Gears;
         // ushort values are written as varints. 0 is skipped; for example, 300 takes two bytes.
-        if (tmp4 != default(ushort)) { ProtoWriter.WriteFieldHeader(4, WireType.Varint, writer); ProtoWriter.WriteUInt16(tmp4, writer); }
+        if (tmp4 != default(ushort)) { ProtoWriter.WriteFieldHeader(4, WireType.Variant, writer); ProtoWriter.WriteUInt16(tmp4, writer); }
         ushort tmp5 = obj.CurrentRoom;
-        if (tmp5 != default(ushort)) { ProtoWriter.WriteFieldHeader(5, WireType.Varint, writer); ProtoWriter.WriteUInt16(tmp5, writer); }
+        if (tmp5 != default(ushort)) { ProtoWriter.WriteFieldHeader(5, WireType.Variant, writer); ProtoWriter.WriteUInt16(tmp5, writer); }
         ushort tmp6 = obj.PrevRoom;
-        if (tmp6 != default(ushort)) { ProtoWriter.WriteFieldHeader(6, WireType.Varint, writer); ProtoWriter.WriteUInt16(tmp6, writer); }
+        if (tmp6 != default(ushort)) { ProtoWriter.WriteFieldHeader(6, WireType.Variant, writer); ProtoWriter.WriteUInt16(tmp6, writer); }
         ushort tmp7 = obj.TutorialStep;
-        if (tmp7 != default(ushort)) { ProtoWriter.WriteFieldHeader(7, WireType.Varint, writer); ProtoWriter.WriteUInt16(tmp7, writer); }
+        if (tmp7 != default(ushort)) { ProtoWriter.WriteFieldHeader(7, WireType.Variant, writer); ProtoWriter.WriteUInt16(tmp7, writer); }
         List<Norlera.Model.Room> tmp8;
         if (null != (tmp8 = obj.Rooms))
         {
@@ -149,7 +149,7 @@ public sealed class EnchSerializer : TypeModel {
             // load.
             foreach (var val in tmp9)
             {
-                ProtoWriter.WriteFieldHeader(9, WireType.Varint, writer);
+                ProtoWriter.WriteFieldHeader(9, WireType.Variant, writer);
                 ProtoWriter.WriteBoolean(val, writer);
             }
         }
@@ -160,7 +160,7 @@ public sealed class EnchSerializer : TypeModel {
             {
                 // Values of 0 inside a list are written. The default check applies only to single
                 // fields, not to list elements.
-                ProtoWriter.WriteFieldHeader(10, WireType.Varint, writer);
+                ProtoWriter.WriteFieldHeader(10, WireType.Variant, writer);
                 ProtoWriter.WriteUInt16(val, writer);
             }
         }
@@ -172,20 +172,20 @@ public sealed class EnchSerializer : TypeModel {
             // value.
             foreach (var val in tmp11)
             {
-                ProtoWriter.WriteFieldHeader(11, WireType.Varint, writer);
+                ProtoWriter.WriteFieldHeader(11, WireType.Variant, writer);
                 ProtoWriter.WriteInt16(val, writer);
             }
         }
         // PuzzlePiecesBought is a single count. It lies between the lists of fields 10 and 13, and
         // the order of fields in the data does not affect loading.
         ushort tmp12 = obj.PuzzlePiecesBought;
-        if (tmp12 != default(ushort)) { ProtoWriter.WriteFieldHeader(12, WireType.Varint, writer); ProtoWriter.WriteUInt16(tmp12, writer); }
+        if (tmp12 != default(ushort)) { ProtoWriter.WriteFieldHeader(12, WireType.Variant, writer); ProtoWriter.WriteUInt16(tmp12, writer); }
         List<ushort> tmp13;
         if (null != (tmp13 = obj.PuzzlePiecesAvailable))
         {
             foreach (var val in tmp13)
             {
-                ProtoWriter.WriteFieldHeader(13, WireType.Varint, writer);
+                ProtoWriter.WriteFieldHeader(13, WireType.Variant, writer);
                 ProtoWriter.WriteUInt16(val, writer);
             }
         }
@@ -197,7 +197,7 @@ public sealed class EnchSerializer : TypeModel {
     private static void Write(Norlera.Model.Achievement obj, ProtoBuf.ProtoWriter writer) {
         if (obj.GetType() != typeof(Norlera.Model.Achievement)) TypeModel.ThrowUnexpectedSubtype(typeof(Norlera.Model.Achievement), obj.GetType());
         bool tmp1 = obj.Achieved;
-        if (tmp1) { ProtoWriter.WriteFieldHeader(1, WireType.Varint, writer); ProtoWriter.WriteBoolean(tmp1, writer); }
+        if (tmp1) { ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer); ProtoWriter.WriteBoolean(tmp1, writer); }
     }
     /// <summary>
     /// BrokenEngine field numbers run from 1 to 21 without gaps. A new field needs a number not
@@ -206,9 +206,9 @@ public sealed class EnchSerializer : TypeModel {
     private static void Write(Norlera.Model.BrokenEngine obj, ProtoBuf.ProtoWriter writer) {
         if (obj.GetType() != typeof(Norlera.Model.BrokenEngine)) TypeModel.ThrowUnexpectedSubtype(typeof(Norlera.Model.BrokenEngine), obj.GetType());
         bool tmp1 = obj.Unlocked;
-        if (tmp1) { ProtoWriter.WriteFieldHeader(1, WireType.Varint, writer); ProtoWriter.WriteBoolean(tmp1, writer); }
+        if (tmp1) { ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer); ProtoWriter.WriteBoolean(tmp1, writer); }
         bool tmp2 = obj.PassedFirstSpiderweb;
-        if (tmp2) { ProtoWriter.WriteFieldHeader(2, WireType.Varint, writer); ProtoWriter.WriteBoolean(tmp2, writer); }
+        if (tmp2) { ProtoWriter.WriteFieldHeader(2, WireType.Variant, writer); ProtoWriter.WriteBoolean(tmp2, writer); }
         List<Norlera.Model.Upgrade> tmp3; SubItemToken tk;
         if (null != (tmp3 = obj.Upgrades))
         {
@@ -244,31 +244,31 @@ public sealed class EnchSerializer : TypeModel {
         TimeSpan tmp9 = obj.TimeShockGate;
         if (tmp9 != TimeSpan.Zero) { ProtoWriter.WriteFieldHeader(9, WireType.String, writer); BclHelpers.WriteTimeSpan(tmp9, writer); }
         ushort tmp10 = obj.Deaths;
-        if (tmp10 != default(ushort)) { ProtoWriter.WriteFieldHeader(10, WireType.Varint, writer); ProtoWriter.WriteUInt16(tmp10, writer); }
+        if (tmp10 != default(ushort)) { ProtoWriter.WriteFieldHeader(10, WireType.Variant, writer); ProtoWriter.WriteUInt16(tmp10, writer); }
         uint tmp11 = obj.NumApples;
         // The uint counters use WriteUInt32. They have the same default rule as the ushort fields,
         // but a wider range, up to 4294967295.
-        if (tmp11 != default(uint)) { ProtoWriter.WriteFieldHeader(11, WireType.Varint, writer); ProtoWriter.WriteUInt32(tmp11, writer); }
+        if (tmp11 != default(uint)) { ProtoWriter.WriteFieldHeader(11, WireType.Variant, writer); ProtoWriter.WriteUInt32(tmp11, writer); }
         uint tmp12 = obj.NumOranges;
-        if (tmp12 != default(uint)) { ProtoWriter.WriteFieldHeader(12, WireType.Varint, writer); ProtoWriter.WriteUInt32(tmp12, writer); }
+        if (tmp12 != default(uint)) { ProtoWriter.WriteFieldHeader(12, WireType.Variant, writer); ProtoWriter.WriteUInt32(tmp12, writer); }
         uint tmp13 = obj.NumCherries;
-        if (tmp13 != default(uint)) { ProtoWriter.WriteFieldHeader(13, WireType.Varint, writer); ProtoWriter.WriteUInt32(tmp13, writer); }
+        if (tmp13 != default(uint)) { ProtoWriter.WriteFieldHeader(13, WireType.Variant, writer); ProtoWriter.WriteUInt32(tmp13, writer); }
         ushort tmp14 = obj.NumBeeHits;
-        if (tmp14 != default(ushort)) { ProtoWriter.WriteFieldHeader(14, WireType.Varint, writer); ProtoWriter.WriteUInt16(tmp14, writer); }
+        if (tmp14 != default(ushort)) { ProtoWriter.WriteFieldHeader(14, WireType.Variant, writer); ProtoWriter.WriteUInt16(tmp14, writer); }
         ushort tmp15 = obj.NumBolsterHits;
-        if (tmp15 != default(ushort)) { ProtoWriter.WriteFieldHeader(15, WireType.Varint, writer); ProtoWriter.WriteUInt16(tmp15, writer); }
+        if (tmp15 != default(ushort)) { ProtoWriter.WriteFieldHeader(15, WireType.Variant, writer); ProtoWriter.WriteUInt16(tmp15, writer); }
         ushort tmp16 = obj.NumBalloonPops;
-        if (tmp16 != default(ushort)) { ProtoWriter.WriteFieldHeader(16, WireType.Varint, writer); ProtoWriter.WriteUInt16(tmp16, writer); }
+        if (tmp16 != default(ushort)) { ProtoWriter.WriteFieldHeader(16, WireType.Variant, writer); ProtoWriter.WriteUInt16(tmp16, writer); }
         ushort tmp17 = obj.NumTireCuts;
-        if (tmp17 != default(ushort)) { ProtoWriter.WriteFieldHeader(17, WireType.Varint, writer); ProtoWriter.WriteUInt16(tmp17, writer); }
+        if (tmp17 != default(ushort)) { ProtoWriter.WriteFieldHeader(17, WireType.Variant, writer); ProtoWriter.WriteUInt16(tmp17, writer); }
         uint tmp18 = obj.EnergyLost;
-        if (tmp18 != default(uint)) { ProtoWriter.WriteFieldHeader(18, WireType.Varint, writer); ProtoWriter.WriteUInt32(tmp18, writer); }
+        if (tmp18 != default(uint)) { ProtoWriter.WriteFieldHeader(18, WireType.Variant, writer); ProtoWriter.WriteUInt32(tmp18, writer); }
         uint tmp19 = obj.EnergyWon;
-        if (tmp19 != default(uint)) { ProtoWriter.WriteFieldHeader(19, WireType.Varint, writer); ProtoWriter.WriteUInt32(tmp19, writer); }
+        if (tmp19 != default(uint)) { ProtoWriter.WriteFieldHeader(19, WireType.Variant, writer); ProtoWriter.WriteUInt32(tmp19, writer); }
         uint tmp20 = obj.NumCombo3;
-        if (tmp20 != default(uint)) { ProtoWriter.WriteFieldHeader(20, WireType.Varint, writer); ProtoWriter.WriteUInt32(tmp20, writer); }
+        if (tmp20 != default(uint)) { ProtoWriter.WriteFieldHeader(20, WireType.Variant, writer); ProtoWriter.WriteUInt32(tmp20, writer); }
         uint tmp21 = obj.NumCombo4;
-        if (tmp21 != default(uint)) { ProtoWriter.WriteFieldHeader(21, WireType.Varint, writer); ProtoWriter.WriteUInt32(tmp21, writer); }
+        if (tmp21 != default(uint)) { ProtoWriter.WriteFieldHeader(21, WireType.Variant, writer); ProtoWriter.WriteUInt32(tmp21, writer); }
     }
     /// <summary>
     /// BrokenEngineLevel records per-level totals. All five fields follow the rule that default
@@ -277,15 +277,15 @@ public sealed class EnchSerializer : TypeModel {
     private static void Write(Norlera.Model.BrokenEngineLevel obj, ProtoBuf.ProtoWriter writer) {
         if (obj.GetType() != typeof(Norlera.Model.BrokenEngineLevel)) TypeModel.ThrowUnexpectedSubtype(typeof(Norlera.Model.BrokenEngineLevel), obj.GetType());
         bool tmp1 = obj.Unlocked;
-        if (tmp1) { ProtoWriter.WriteFieldHeader(1, WireType.Varint, writer); ProtoWriter.WriteBoolean(tmp1, writer); }
+        if (tmp1) { ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer); ProtoWriter.WriteBoolean(tmp1, writer); }
         ushort tmp2 = obj.Highscore;
-        if (tmp2 != default(ushort)) { ProtoWriter.WriteFieldHeader(2, WireType.Varint, writer); ProtoWriter.WriteUInt16(tmp2, writer); }
+        if (tmp2 != default(ushort)) { ProtoWriter.WriteFieldHeader(2, WireType.Variant, writer); ProtoWriter.WriteUInt16(tmp2, writer); }
         TimeSpan tmp3 = obj.TotalPlaytimeFinishedGames;
         if (tmp3 != TimeSpan.Zero) { ProtoWriter.WriteFieldHeader(3, WireType.String, writer); BclHelpers.WriteTimeSpan(tmp3, writer); }
         ushort tmp4 = obj.TotalScoreFinishedGames;
-        if (tmp4 != default(ushort)) { ProtoWriter.WriteFieldHeader(4, WireType.Varint, writer); ProtoWriter.WriteUInt16(tmp4, writer); }
+        if (tmp4 != default(ushort)) { ProtoWriter.WriteFieldHeader(4, WireType.Variant, writer); ProtoWriter.WriteUInt16(tmp4, writer); }
         ushort tmp5 = obj.FinishedGames;
-        if (tmp5 != default(ushort)) { ProtoWriter.WriteFieldHeader(5, WireType.Varint, writer); ProtoWriter.WriteUInt16(tmp5, writer); }
+        if (tmp5 != default(ushort)) { ProtoWriter.WriteFieldHeader(5, WireType.Variant, writer); ProtoWriter.WriteUInt16(tmp5, writer); }
     }
     /// <summary>
     /// A world with no Levels list writes only its Unlocked flag, or nothing at all if it is
@@ -294,7 +294,7 @@ public sealed class EnchSerializer : TypeModel {
     private static void Write(Norlera.Model.BrokenEngineWorld obj, ProtoBuf.ProtoWriter writer) {
         if (obj.GetType() != typeof(Norlera.Model.BrokenEngineWorld)) TypeModel.ThrowUnexpectedSubtype(typeof(Norlera.Model.BrokenEngineWorld), obj.GetType());
         bool tmp1 = obj.Unlocked;
-        if (tmp1) { ProtoWriter.WriteFieldHeader(1, WireType.Varint, writer); ProtoWriter.WriteBoolean(tmp1, writer); }
+        if (tmp1) { ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer); ProtoWriter.WriteBoolean(tmp1, writer); }
         List<Norlera.Model.BrokenEngineLevel> tmp2; SubItemToken tk;
         if (null != (tmp2 = obj.Levels))
         {
@@ -314,7 +314,7 @@ public sealed class EnchSerializer : TypeModel {
     private static void Write(Norlera.Model.Chef obj, ProtoBuf.ProtoWriter writer) {
         if (obj.GetType() != typeof(Norlera.Model.Chef)) TypeModel.ThrowUnexpectedSubtype(typeof(Norlera.Model.Chef), obj.GetType());
         bool tmp1 = obj.Unlocked;
-        if (tmp1) { ProtoWriter.WriteFieldHeader(1, WireType.Varint, writer); ProtoWriter.WriteBoolean(tmp1, writer); }
+        if (tmp1) { ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer); ProtoWriter.WriteBoolean(tmp1, writer); }
         TimeSpan tmp2 = obj.Playtime;
         if (tmp2 != TimeSpan.Zero) { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); BclHelpers.WriteTimeSpan(tmp2, writer); }
         List<Norlera.Model.Upgrade> tmp3; SubItemToken tk;
@@ -342,16 +342,16 @@ public sealed class EnchSerializer : TypeModel {
         int tmp5 = obj.TotalBonusUsed;
         // Signed int is written with WriteInt32. Negative totals are allowed, but they take more
         // bytes than positive ones.
-        if (tmp5 != default(int)) { ProtoWriter.WriteFieldHeader(5, WireType.Varint, writer); ProtoWriter.WriteInt32(tmp5, writer); }
+        if (tmp5 != default(int)) { ProtoWriter.WriteFieldHeader(5, WireType.Variant, writer); ProtoWriter.WriteInt32(tmp5, writer); }
         int tmp6 = obj.TotalFliesKilled;
-        if (tmp6 != default(int)) { ProtoWriter.WriteFieldHeader(6, WireType.Varint, writer); ProtoWriter.WriteInt32(tmp6, writer); }
+        if (tmp6 != default(int)) { ProtoWriter.WriteFieldHeader(6, WireType.Variant, writer); ProtoWriter.WriteInt32(tmp6, writer); }
     }
     private static void Write(Norlera.Model.ChefLevel obj, ProtoBuf.ProtoWriter writer) {
         if (obj.GetType() != typeof(Norlera.Model.ChefLevel)) TypeModel.ThrowUnexpectedSubtype(typeof(Norlera.Model.ChefLevel), obj.GetType());
         bool tmp1 = obj.Unlocked;
-        if (tmp1) { ProtoWriter.WriteFieldHeader(1, WireType.Varint, writer); ProtoWriter.WriteBoolean(tmp1, writer); }
+        if (tmp1) { ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer); ProtoWriter.WriteBoolean(tmp1, writer); }
         ushort tmp2 = obj.Highscore;
-        if (tmp2 != default(ushort)) { ProtoWriter.WriteFieldHeader(2, WireType.Varint, writer); ProtoWriter.WriteUInt16(tmp2, writer); }
+        if (tmp2 != default(ushort)) { ProtoWriter.WriteFieldHeader(2, WireType.Variant, writer); ProtoWriter.WriteUInt16(tmp2, writer); }
     }
     /// <summary>
     /// Edison uses the same layout as Chef for fields 1 to 4: Unlocked, Playtime, Upgrades and
@@ -360,7 +360,7 @@ public sealed class EnchSerializer : TypeModel {
     private static void Write(Norlera.Model.Edison obj, ProtoBuf.ProtoWriter writer) {
         if (obj.GetType() != typeof(Norlera.Model.Edison)) TypeModel.ThrowUnexpectedSubtype(typeof(Norlera.Model.Edison), obj.GetType());
         bool tmp1 = obj.Unlocked;
-        if (tmp1) { ProtoWriter.WriteFieldHeader(1, WireType.Varint, writer); ProtoWriter.WriteBoolean(tmp1, writer); }
+        if (tmp1) { ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer); ProtoWriter.WriteBoolean(tmp1, writer); }
         TimeSpan tmp2 = obj.Playtime;
         if (tmp2 != TimeSpan.Zero) { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); BclHelpers.WriteTimeSpan(tmp2, writer); }
         List<Norlera.Model.Upgrade> tmp3; SubItemToken tk;
@@ -386,18 +386,18 @@ public sealed class EnchSerializer : TypeModel {
             }
         }
         uint tmp5 = obj.TotalLedsLit;
-        if (tmp5 != default(uint)) { ProtoWriter.WriteFieldHeader(5, WireType.Varint, writer); ProtoWriter.WriteUInt32(tmp5, writer); }
+        if (tmp5 != default(uint)) { ProtoWriter.WriteFieldHeader(5, WireType.Variant, writer); ProtoWriter.WriteUInt32(tmp5, writer); }
         uint tmp6 = obj.TotalHeadCrashes;
-        if (tmp6 != default(uint)) { ProtoWriter.WriteFieldHeader(6, WireType.Varint, writer); ProtoWriter.WriteUInt32(tmp6, writer); }
+        if (tmp6 != default(uint)) { ProtoWriter.WriteFieldHeader(6, WireType.Variant, writer); ProtoWriter.WriteUInt32(tmp6, writer); }
     }
     private static void Write(Norlera.Model.EdisonLevel obj, ProtoBuf.ProtoWriter writer) {
         if (obj.GetType() != typeof(Norlera.Model.EdisonLevel)) TypeModel.ThrowUnexpectedSubtype(typeof(Norlera.Model.EdisonLevel), obj.GetType());
         bool tmp1 = obj.Unlocked;
-        if (tmp1) { ProtoWriter.WriteFieldHeader(1, WireType.Varint, writer); ProtoWriter.WriteBoolean(tmp1, writer); }
+        if (tmp1) { ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer); ProtoWriter.WriteBoolean(tmp1, writer); }
         ushort tmp2 = obj.Highscore;
-        if (tmp2 != default(ushort)) { ProtoWriter.WriteFieldHeader(2, WireType.Varint, writer); ProtoWriter.WriteUInt16(tmp2, writer); }
+        if (tmp2 != default(ushort)) { ProtoWriter.WriteFieldHeader(2, WireType.Variant, writer); ProtoWriter.WriteUInt16(tmp2, writer); }
         bool tmp3 = obj.SecretItemFound;
-        if (tmp3) { ProtoWriter.WriteFieldHeader(3, WireType.Varint, writer); ProtoWriter.WriteBoolean(tmp3, writer); }
+        if (tmp3) { ProtoWriter.WriteFieldHeader(3, WireType.Variant, writer); ProtoWriter.WriteBoolean(tmp3, writer); }
     }
     /// <summary>
     /// Rewards and Missions keep their element order and count, because every value, including
@@ -406,15 +406,15 @@ public sealed class EnchSerializer : TypeModel {
     private static void Write(Norlera.Model.Room obj, ProtoBuf.ProtoWriter writer) {
         if (obj.GetType() != typeof(Norlera.Model.Room)) TypeModel.ThrowUnexpectedSubtype(typeof(Norlera.Model.Room), obj.GetType());
         bool tmp1 = obj.Discovered;
-        if (tmp1) { ProtoWriter.WriteFieldHeader(1, WireType.Varint, writer); ProtoWriter.WriteBoolean(tmp1, writer); }
+        if (tmp1) { ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer); ProtoWriter.WriteBoolean(tmp1, writer); }
         bool tmp2 = obj.SideCharDiscovered;
-        if (tmp2) { ProtoWriter.WriteFieldHeader(2, WireType.Varint, writer); ProtoWriter.WriteBoolean(tmp2, writer); }
+        if (tmp2) { ProtoWriter.WriteFieldHeader(2, WireType.Variant, writer); ProtoWriter.WriteBoolean(tmp2, writer); }
         List<bool> tmp3;
         if (null != (tmp3 = obj.Rewards))
         {
             foreach (var val in tmp3)
             {
-                ProtoWriter.WriteFieldHeader(3, WireType.Varint, writer);
+                ProtoWriter.WriteFieldHeader(3, WireType.Variant, writer);
                 ProtoWriter.WriteBoolean(val, writer);
             }
         }
@@ -423,7 +423,7 @@ public sealed class EnchSerializer : TypeModel {
         {
             foreach (var val in tmp4)
             {
-                ProtoWriter.WriteFieldHeader(4, WireType.Varint, writer);
+                ProtoWriter.WriteFieldHeader(4, WireType.Variant, writer);
                 ProtoWriter.WriteUInt16(val, writer);
             }
         }
@@ -435,7 +435,7 @@ public sealed class EnchSerializer : TypeModel {
     private static void Write(Norlera.Model.Stomp obj, ProtoBuf.ProtoWriter writer) {
         if (obj.GetType() != typeof(Norlera.Model.Stomp)) TypeModel.ThrowUnexpectedSubtype(typeof(Norlera.Model.Stomp), obj.GetType());
         bool tmp1 = obj.Unlocked;
-        if (tmp1) { ProtoWriter.WriteFieldHeader(1, WireType.Varint, writer); ProtoWriter.WriteBoolean(tmp1, writer); }
+        if (tmp1) { ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer); ProtoWriter.WriteBoolean(tmp1, writer); }
         TimeSpan tmp2 = obj.Playtime;
         if (tmp2 != TimeSpan.Zero) { ProtoWriter.WriteFieldHeader(2, WireType.String, writer); BclHelpers.WriteTimeSpan(tmp2, writer); }
         List<Norlera.Model.Upgrade> tmp3; SubItemToken tk;
@@ -461,7 +461,7 @@ public sealed class EnchSerializer : TypeModel {
             }
         }
         uint tmp5 = obj.TotalCandyCollected;
-        if (tmp5 != default(uint)) { ProtoWriter.WriteFieldHeader(5, WireType.Varint, writer); ProtoWriter.WriteUInt32(tmp5, writer); }
+        if (tmp5 != default(uint)) { ProtoWriter.WriteFieldHeader(5, WireType.Variant, writer); ProtoWriter.WriteUInt32(tmp5, writer); }
         float tmp6 = obj.CalibratedTiltOffset;
         // The float goes out as 4 fixed bytes, WireType.Fixed32, not a varint. Both 0.0 and -0.0
         // compare equal to the default, so neither is written, and on load the offset keeps its
@@ -475,9 +475,9 @@ public sealed class EnchSerializer : TypeModel {
     private static void Write(Norlera.Model.StompLevel obj, ProtoBuf.ProtoWriter writer) {
         if (obj.GetType() != typeof(Norlera.Model.StompLevel)) TypeModel.ThrowUnexpectedSubtype(typeof(Norlera.Model.StompLevel), obj.GetType());
         bool tmp1 = obj.Unlocked;
-        if (tmp1) { ProtoWriter.WriteFieldHeader(1, WireType.Varint, writer); ProtoWriter.WriteBoolean(tmp1, writer); }
+        if (tmp1) { ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer); ProtoWriter.WriteBoolean(tmp1, writer); }
         ushort tmp2 = obj.Highscore;
-        if (tmp2 != default(ushort)) { ProtoWriter.WriteFieldHeader(2, WireType.Varint, writer); ProtoWriter.WriteUInt16(tmp2, writer); }
+        if (tmp2 != default(ushort)) { ProtoWriter.WriteFieldHeader(2, WireType.Variant, writer); ProtoWriter.WriteUInt16(tmp2, writer); }
         bool[] tmp3;
         if (null != (tmp3 = obj.BigCandyCollected))
         {
@@ -485,7 +485,7 @@ public sealed class EnchSerializer : TypeModel {
             // reader rebuilds the array by appending, in the Read for StompLevel.
             foreach (var val in tmp3)
             {
-                ProtoWriter.WriteFieldHeader(3, WireType.Varint, writer);
+                ProtoWriter.WriteFieldHeader(3, WireType.Variant, writer);
                 ProtoWriter.WriteBoolean(val, writer);
             }
         }
@@ -494,7 +494,7 @@ public sealed class EnchSerializer : TypeModel {
         {
             foreach (var val in tmp4)
             {
-                ProtoWriter.WriteFieldHeader(4, WireType.Varint, writer);
+                ProtoWriter.WriteFieldHeader(4, WireType.Variant, writer);
                 ProtoWriter.WriteBoolean(val, writer);
             }
         }
@@ -506,7 +506,7 @@ public sealed class EnchSerializer : TypeModel {
     private static void Write(Norlera.Model.Upgrade obj, ProtoBuf.ProtoWriter writer) {
         if (obj.GetType() != typeof(Norlera.Model.Upgrade)) TypeModel.ThrowUnexpectedSubtype(typeof(Norlera.Model.Upgrade), obj.GetType());
         bool tmp1 = obj.Purchased;
-        if (tmp1) { ProtoWriter.WriteFieldHeader(1, WireType.Varint, writer); ProtoWriter.WriteBoolean(tmp1, writer); }
+        if (tmp1) { ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer); ProtoWriter.WriteBoolean(tmp1, writer); }
     }
 
     /// <summary>
@@ -613,7 +613,7 @@ public sealed class EnchSerializer : TypeModel {
                         Norlera.Model.Achievement item;
                         // Each element starts from null, so every list item is a new object. Item
                         // merging does not happen, unlike the single sub-objects of Account.
-                        item = Read(null, reader);
+                        item = Read((Norlera.Model.Achievement)null, reader);
                         ProtoReader.EndSubItem(tk, reader);
                         tmp.Add(item);
                     } while (reader.TryReadFieldHeader(field));
@@ -661,7 +661,7 @@ public sealed class EnchSerializer : TypeModel {
                     do {
                         tk = ProtoReader.StartSubItem(reader);
                         Norlera.Model.Room item;
-                        item = Read(null, reader);
+                        item = Read((Norlera.Model.Room)null, reader);
                         ProtoReader.EndSubItem(tk, reader);
                         tmp.Add(item);
                     } while (reader.TryReadFieldHeader(field));
@@ -685,7 +685,7 @@ public sealed class EnchSerializer : TypeModel {
                         tk = ProtoReader.StartSubItem(reader);
                         // HasSubValue stays true until the packed block is used up. An empty block
                         // adds nothing and leaves the list as it was.
-                        while(ProtoReader.HasSubValue(WireType.Varint, reader)) {
+                        while(ProtoReader.HasSubValue(WireType.Variant, reader)) {
                             tmp.Add(reader.ReadBoolean());
                         }
                         ProtoReader.EndSubItem(tk, reader);
@@ -713,7 +713,7 @@ public sealed class EnchSerializer : TypeModel {
                     if(reader.WireType == WireType.String) {
                         var tmp = tmp25;
                         tk = ProtoReader.StartSubItem(reader);
-                        while(ProtoReader.HasSubValue(WireType.Varint, reader)) {
+                        while(ProtoReader.HasSubValue(WireType.Variant, reader)) {
                             tmp.Add(reader.ReadUInt16());
                         }
                         ProtoReader.EndSubItem(tk, reader);
@@ -739,7 +739,7 @@ public sealed class EnchSerializer : TypeModel {
                     if(reader.WireType == WireType.String) {
                         var tmp = tmp29;
                         tk = ProtoReader.StartSubItem(reader);
-                        while(ProtoReader.HasSubValue(WireType.Varint, reader)) {
+                        while(ProtoReader.HasSubValue(WireType.Variant, reader)) {
                             tmp.Add(reader.ReadInt16());
                         }
                         ProtoReader.EndSubItem(tk, reader);
@@ -768,7 +768,7 @@ public sealed class EnchSerializer : TypeModel {
                     if(reader.WireType == WireType.String) {
                         var tmp = tmp33;
                         tk = ProtoReader.StartSubItem(reader);
-                        while(ProtoReader.HasSubValue(WireType.Varint, reader)) {
+                        while(ProtoReader.HasSubValue(WireType.Variant, reader)) {
                             tmp.Add(reader.ReadUInt16());
                         }
                         ProtoReader.EndSubItem(tk, reader);
@@ -832,7 +832,7 @@ public sealed class EnchSerializer : TypeModel {
                     do {
                         tk = ProtoReader.StartSubItem(reader);
                         Norlera.Model.Upgrade item;
-                        item = Read(null, reader);
+                        item = Read((Norlera.Model.Upgrade)null, reader);
                         ProtoReader.EndSubItem(tk, reader);
                         tmp.Add(item);
                     } while (reader.TryReadFieldHeader(field));
@@ -853,7 +853,7 @@ public sealed class EnchSerializer : TypeModel {
                     do {
                         tk = ProtoReader.StartSubItem(reader);
                         Norlera.Model.BrokenEngineWorld item;
-                        item = Read(null, reader);
+                        item = Read((Norlera.Model.BrokenEngineWorld)null, reader);
                         ProtoReader.EndSubItem(tk, reader);
                         tmp.Add(item);
                     } while (reader.TryReadFieldHeader(field));
@@ -973,7 +973,7 @@ public sealed class EnchSerializer : TypeModel {
                     do {
                         tk = ProtoReader.StartSubItem(reader);
                         Norlera.Model.BrokenEngineLevel item;
-                        item = Read(null, reader);
+                        item = Read((Norlera.Model.BrokenEngineLevel)null, reader);
                         ProtoReader.EndSubItem(tk, reader);
                         tmp.Add(item);
                     } while (reader.TryReadFieldHeader(field));
@@ -1014,7 +1014,7 @@ public sealed class EnchSerializer : TypeModel {
                     do {
                         tk = ProtoReader.StartSubItem(reader);
                         Norlera.Model.Upgrade item;
-                        item = Read(null, reader);
+                        item = Read((Norlera.Model.Upgrade)null, reader);
                         ProtoReader.EndSubItem(tk, reader);
                         tmp.Add(item);
                     } while (reader.TryReadFieldHeader(field));
@@ -1035,7 +1035,7 @@ public sealed class EnchSerializer : TypeModel {
                     do {
                         tk = ProtoReader.StartSubItem(reader);
                         Norlera.Model.ChefLevel item;
-                        item = Read(null, reader);
+                        item = Read((Norlera.Model.ChefLevel)null, reader);
                         ProtoReader.EndSubItem(tk, reader);
                         tmp.Add(item);
                     } while (reader.TryReadFieldHeader(field));
@@ -1100,7 +1100,7 @@ public sealed class EnchSerializer : TypeModel {
                     do {
                         tk = ProtoReader.StartSubItem(reader);
                         Norlera.Model.Upgrade item;
-                        item = Read(null, reader);
+                        item = Read((Norlera.Model.Upgrade)null, reader);
                         ProtoReader.EndSubItem(tk, reader);
                         tmp.Add(item);
                     } while (reader.TryReadFieldHeader(field));
@@ -1121,7 +1121,7 @@ public sealed class EnchSerializer : TypeModel {
                     do {
                         tk = ProtoReader.StartSubItem(reader);
                         Norlera.Model.EdisonLevel item;
-                        item = Read(null, reader);
+                        item = Read((Norlera.Model.EdisonLevel)null, reader);
                         ProtoReader.EndSubItem(tk, reader);
                         tmp.Add(item);
                     } while (reader.TryReadFieldHeader(field));
@@ -1190,7 +1190,7 @@ public sealed class EnchSerializer : TypeModel {
                     if(reader.WireType == WireType.String) {
                         var tmp = tmp65;
                         SubItemToken tk = ProtoReader.StartSubItem(reader);
-                        while(ProtoReader.HasSubValue(WireType.Varint, reader)) {
+                        while(ProtoReader.HasSubValue(WireType.Variant, reader)) {
                             tmp.Add(reader.ReadBoolean());
                         }
                         ProtoReader.EndSubItem(tk, reader);
@@ -1218,7 +1218,7 @@ public sealed class EnchSerializer : TypeModel {
                     if(reader.WireType == WireType.String) {
                         var tmp = tmp69;
                         SubItemToken tk = ProtoReader.StartSubItem(reader);
-                        while(ProtoReader.HasSubValue(WireType.Varint, reader)) {
+                        while(ProtoReader.HasSubValue(WireType.Variant, reader)) {
                             tmp.Add(reader.ReadUInt16());
                         }
                         ProtoReader.EndSubItem(tk, reader);
@@ -1266,7 +1266,7 @@ public sealed class EnchSerializer : TypeModel {
                     do {
                         tk = ProtoReader.StartSubItem(reader);
                         Norlera.Model.Upgrade item;
-                        item = Read(null, reader);
+                        item = Read((Norlera.Model.Upgrade)null, reader);
                         ProtoReader.EndSubItem(tk, reader);
                         tmp.Add(item);
                     } while (reader.TryReadFieldHeader(field));
@@ -1287,7 +1287,7 @@ public sealed class EnchSerializer : TypeModel {
                     do {
                         tk = ProtoReader.StartSubItem(reader);
                         Norlera.Model.StompLevel item;
-                        item = Read(null, reader);
+                        item = Read((Norlera.Model.StompLevel)null, reader);
                         ProtoReader.EndSubItem(tk, reader);
                         tmp.Add(item);
                     } while (reader.TryReadFieldHeader(field));
@@ -1332,7 +1332,7 @@ public sealed class EnchSerializer : TypeModel {
                 if(reader.WireType == WireType.String) {
                     var tmp = tmp81;
                     SubItemToken tk = ProtoReader.StartSubItem(reader);
-                    while(ProtoReader.HasSubValue(WireType.Varint, reader)) {
+                    while(ProtoReader.HasSubValue(WireType.Variant, reader)) {
                         tmp.Add(reader.ReadBoolean());
                     }
                     ProtoReader.EndSubItem(tk, reader);
@@ -1367,7 +1367,7 @@ public sealed class EnchSerializer : TypeModel {
                 if(reader.WireType == WireType.String) {
                     var tmp = tmp87;
                     SubItemToken tk = ProtoReader.StartSubItem(reader);
-                    while(ProtoReader.HasSubValue(WireType.Varint, reader)) {
+                    while(ProtoReader.HasSubValue(WireType.Variant, reader)) {
                         tmp.Add(reader.ReadBoolean());
                     }
                     ProtoReader.EndSubItem(tk, reader);

@@ -1,4 +1,3 @@
-using Norlera.Data;
 using UnityEngine;
 
 

@@ -1,6 +1,5 @@
 using Norlera.Controller;
 using UnityEngine;
-using Norlera.Data;
 
 
 

@@ -68,7 +68,7 @@ public class BE_UIVictory : MonoBehaviour
 	/// </summary>
 	public void StartAnimation ()
     {
-        Norlera.Controller.GameDataController gdc = DataController.Instance.GameData;
+        GameDataController gdc = DataController.Instance.GameData;
 
         StarType starType = gdc.BrokenEngineController.Level().Star(BE_SessionDataLevel.TotalScore);
 
@@ -258,7 +258,7 @@ public class BE_UIVictory : MonoBehaviour
         VictoryAnimationFinishedEvent();
 
         // setup button for level continue
-        Norlera.Controller.GameDataController gdc = DataController.Instance.GameData;
+        GameDataController gdc = DataController.Instance.GameData;
         bool gotoNextLevel = gdc.BrokenEngineController.CanGoToNextLevel();
         // The next button only appears when another level can be entered.
         BtnNext.SetActive(gotoNextLevel);

@@ -1,7 +1,6 @@
 using System;
 using Norlera;
 using Norlera.Controller;
-using SerializableClasses;
 using UnityEngine;
 
 /// <summary>

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System;
-using Norlera.Model.Chef;
+using static Norlera.Model.Chef;
 
 /// <summary>
 /// freeIndex is the recipe slot the ingredient was placed in.

@@ -2,7 +2,7 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Norlera.Model.Chef;
+using static Norlera.Model.Chef;
 using Norlera.Controller;
 
 /// <summary>

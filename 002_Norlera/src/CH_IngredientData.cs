@@ -1,6 +1,6 @@
 using System;
 using UnityEngine;
-using Norlera.Model.Chef;
+using static Norlera.Model.Chef;
 
 [Serializable]
 public class CH_IngredientPrefab

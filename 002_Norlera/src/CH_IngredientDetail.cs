@@ -1,5 +1,5 @@
 using UnityEngine;
-using Norlera.Model.Chef;
+using static Norlera.Model.Chef;
 
 /// <summary>
 /// Visual part of an ingredient: swaps the base sprite between normal, golden and rotten and

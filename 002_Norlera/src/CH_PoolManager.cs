@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Norlera.Model.Chef;
+using static Norlera.Model.Chef;
 
 [AddComponentMenu("Custom/CH/PoolManager")]
 public class CH_PoolManager : MonoBehaviour

@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Norlera.Model.Chef;
+using static Norlera.Model.Chef;
 
 public class CH_Recipe : MonoBehaviour {
 	

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 using UnityEngine;
 
-using Norlera.Model.Chef;
+using static Norlera.Model.Chef;
 
 /// <summary>
 /// RestAfter counts from PhaseTime, not from the last burst item. If Amount times Interval exceeds

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 using UnityEngine;
 
-using Norlera.Model.Chef;
+using static Norlera.Model.Chef;
 
 public class CH_Spawner : MonoBehaviour
 {

@@ -2,7 +2,7 @@ using System;
 
 using UnityEngine;
 
-using Norlera.Model.Chef;
+using static Norlera.Model.Chef;
 
 [RequireComponent(typeof(CH_Tappable))]
 public class CH_TapSound : MonoBehaviour 

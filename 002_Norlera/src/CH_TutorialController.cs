@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using Norlera.Model.Chef;
+using static Norlera.Model.Chef;
 using Norlera.Controller;
 
 public class CH_TutorialController : MonoBehaviour

@@ -1,5 +1,5 @@
 using System;
-using Norlera.Model.Chef;
+using static Norlera.Model.Chef;
 using UnityEngine;
 
 [Serializable]

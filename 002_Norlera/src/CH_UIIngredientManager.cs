@@ -1,5 +1,5 @@
 using UnityEngine;
-using Norlera.Model.Chef;
+using static Norlera.Model.Chef;
 
 [System.Serializable]
 public class CH_UIIngredientSettings {

@@ -1,6 +1,6 @@
 using System;
 using UnityEngine;
-using Norlera.Model.Chef;
+using static Norlera.Model.Chef;
 
 /// <summary>
 /// One ingredient slot in the level UI. Sprite names are "ING_" plus the type plus a suffix: _N

@@ -1,6 +1,6 @@
 using UnityEngine;
 using System;
-using Norlera.Model.Chef;
+using static Norlera.Model.Chef;
 
 /// <summary>
 /// Screen layer for one level: intro and tip before play, pause menu, countdown and score labels,

@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Norlera.Model.Chef;
+using static Norlera.Model.Chef;
 
 /// <summary>
 /// Recipe panel: one slot per ingredient, grouped in rows of equal consecutive ingredients, with a

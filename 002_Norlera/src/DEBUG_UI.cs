@@ -15,7 +15,7 @@ public class DEBUG_UI : MonoBehaviour {
     private const int BtnHeight = 40;
     private const int GUISpacing = 6;
 
-    private Norlera.Controller.GameDataController m_Data;
+    private GameDataController m_Data;
     private bool m_IsOpen;
     private Queue<string> m_Log;
 
@@ -28,7 +28,7 @@ public class DEBUG_UI : MonoBehaviour {
     /// The game data is fetched lazily on first use. If GameData is still null, the next access
     /// tries again. The setter replaces it outright.
     /// </summary>
-    public Norlera.Controller.GameDataController DATA {
+    public GameDataController DATA {
         get {
             if(m_Data == null) {
                 m_Data = DataController.Instance.GameData;

@@ -1,9 +1,8 @@
 using UnityEngine;
-using Norlera.Model.Chef;
+using static Norlera.Model.Chef;
 
 public delegate void ActionPickup(string name, Vector3 pos);
 public delegate void FinishedRecipeAction(bool finished, bool comboFinish, bool allGold);
-public delegate void IngredientScoreAction(Ingredient ingredient, int freeIndex, bool isGolden);
 /// <summary>
 /// Matches the signature of Mathf.Lerp(float, float, float), so that method can be assigned
 /// directly.

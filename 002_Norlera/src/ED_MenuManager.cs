@@ -85,7 +85,7 @@ public class ED_MenuManager : MonoBehaviour
 		MenuCam.ArrivedEvent += CamArrivedHandler;
 		
 		// Marks this game as the selected one for shared data.
-		Norlera.Controller.GameDataController.SelectedGame = GalbetecGameId.ED;
+		GameDataController.SelectedGame = GalbetecGameId.ED;
 	}
 	
 	void Start()

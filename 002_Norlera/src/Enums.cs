@@ -43,11 +43,6 @@ public enum Scenes_Ench {
 
 public enum BE_TopMenuAction {Enter,Return,LeftIn, LeftOut, RightIn, RightOut}
 /// <summary>
-/// BE_, CH_ and ST_UIBtnType list the same members in the same order, so their integer values
-/// match.
-/// </summary>
-public enum BE_UIBtnType {Continue,Restart,Menu,NextLevel,Back,Next,Prev,TopSelect,Upgrades,Achievements}
-/// <summary>
 /// None is last (5), not 0; an unset field holds Achievements.
 /// </summary>
 public enum BE_MenuDetailScreens {Achievements,Upgrades,T1,T2,T3,None}

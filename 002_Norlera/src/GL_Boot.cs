@@ -4,8 +4,6 @@ using UnityEngine;
 using UnityEditor;
 #endif
 
-using EnchModel;
-using EnchSerializer;
 
 public class GL_Boot : MonoBehaviour 
 {

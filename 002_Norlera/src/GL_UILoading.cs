@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Collections;
 
-using EnchModel;
-using EnchSerializer;
 
 /// <summary>
 /// The loading screen. On Awake it takes GL_Loading's RequestedScene, sets the orientation, shows

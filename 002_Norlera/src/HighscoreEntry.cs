@@ -1,3 +1,4 @@
+namespace Norlera.Controller {
 public class HighscoreEntry {
 	public int Score;
 	public string Name;
@@ -10,4 +11,5 @@ public class HighscoreEntry {
 		// Concatenation happens first, so a brace in Name would be read as a format item.
 		return string.Format( Name + " - " + Score );
 	}
+}
 }

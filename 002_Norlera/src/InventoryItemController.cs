@@ -1,6 +1,7 @@
 using Norlera.Model;
 using System.Xml.Serialization;
 using System;
+using Norlera.Controller;
 
 public class InventoryItemController {
 	/// <summary>

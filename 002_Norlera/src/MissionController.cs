@@ -1,4 +1,5 @@
 using UnityEngine;
+using Norlera.Controller;
 
 public class MissionController {
 	private RoomId m_RoomId;
@@ -43,7 +44,7 @@ public class MissionController {
 	public bool TryUnlock() {
         // Only Locked missions can move forward; this keeps Active or Finished missions from being
         // reset to Unlocked.
-        if ( MissionStatus != MissionStatus.Locked ) {
+        if ( MissionStatus != MissionStatus.Waiting ) {
             // Already unlocked, active or finished.
             return false;
         }

@@ -1,6 +1,7 @@
 using Norlera.Model;
 using System.Collections.Generic;
 using UnityEngine;
+using Norlera.Controller;
 
 public class PuzzleController {
 	/// <summary>

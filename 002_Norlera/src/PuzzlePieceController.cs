@@ -1,4 +1,5 @@
 using UnityEngine;
+using Norlera.Controller;
 
 public class PuzzlePieceController {
 	private ushort m_Index;

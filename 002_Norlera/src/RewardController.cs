@@ -1,4 +1,5 @@
 using UnityEngine;
+using Norlera.Controller;
 
 public class RewardController {
 	private RoomId m_RoomId;

@@ -2,6 +2,7 @@ using UnityEngine;
 using Norlera.Model;
 using System;
 using System.Collections.Generic;
+using Norlera.Controller;
 
 public class RoomController {
 	public List<RewardController> Rewards;
@@ -93,7 +94,7 @@ public class RoomController {
 		else if ( unlockedCount > 0 ) {
 			// Unlocked missions with none finished are "available"; with some finished they are
 			// "pending".
-			return finishedCount == 0 ? MissionProgress.MissionAvailable : MissionProgress.MissionPending;
+			return finishedCount == 0 ? MissionProgress.FirstMission : MissionProgress.NewMission;
 		}
 		return MissionProgress.NoMissions;
 	}

@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using BE;
 
 /// <summary>
 /// Debug overlay that survives scene loads and destroys chosen objects to check how memory is

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using Norlera.Controller;
-using EnchModel;
 
 /// <summary>
 /// Runs one exploration room as a state machine of views and overlays. It builds the entry sequence
@@ -61,8 +60,8 @@ public class TH_Controller : MonoBehaviour
 	private event System.Action m_ShowThunderViewEvent = () => {};
 	private event System.Action m_OpenMapEvent = () => {};
 
-	private Norlera.Controller.RewardController m_CurrentReward;
-	private List<Norlera.Controller.RewardController> m_RewardsToUnlock;
+	private RewardController m_CurrentReward;
+	private List<RewardController> m_RewardsToUnlock;
 	private Dictionary<AchievementId, TH_Reward> m_RewardsDict;
 
 	private TH_WalkTarget[] m_WalkTargetArr;
@@ -78,7 +77,7 @@ public class TH_Controller : MonoBehaviour
 	private TH_Conversation m_CurrentConversation;
 	private bool m_IsConversationMain;
 
-	private Norlera.Controller.MissionController m_ImgClueMissionController;
+	private MissionController m_ImgClueMissionController;
 	private RoomId m_ImgClueRoomId;
 
 	private List<TH_PuzzlePiece> m_PuzzlePieces;
@@ -801,7 +800,7 @@ public class TH_Controller : MonoBehaviour
 		}));
 	}
 
-	public void ShowReward(Norlera.Controller.RewardController reward)
+	public void ShowReward(RewardController reward)
 	{
 			m_CurrentReward = reward;
 			m_StateMachine.SwitchState( State.RewardInfo );
@@ -818,7 +817,7 @@ public class TH_Controller : MonoBehaviour
 		m_StateMachine.SwitchState( State.Map );
 	}
 
-	public void OpenImageClue( Norlera.Controller.MissionController missionController, RoomId roomId )
+	public void OpenImageClue( MissionController missionController, RoomId roomId )
 	{
 		m_ImgClueMissionController = missionController;
 		m_ImgClueRoomId = roomId;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Norlera.Constants;
 using UnityEngine;
 
 [RequireComponent(typeof(TH_InteractiveItem))]

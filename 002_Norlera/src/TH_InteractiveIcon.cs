@@ -1,4 +1,3 @@
-using Norlera.Constants;
 using Norlera.Model;
 using UnityEngine;
 

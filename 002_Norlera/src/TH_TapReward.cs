@@ -1,5 +1,4 @@
 using UnityEngine;
-using Norlera.Serializer;
 using Norlera.Controller;
 
 [RequireComponent (typeof (TH_Reward))]

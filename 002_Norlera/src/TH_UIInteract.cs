@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using Norlera.Data;
 
 public class TH_UIInteract : MonoBehaviour {
 	public event System.Action ButtonPressedEvent = delegate {};

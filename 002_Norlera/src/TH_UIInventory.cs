@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using Norlera.Serializer;
 using Norlera.Controller;
 
 public class TH_UIInventory : MonoBehaviour {

@@ -1,7 +1,6 @@
 using UnityEngine;
 
 using Norlera.Controller;
-using Norlera.View;
 
 /// <summary>
 /// Rebuilds the reward list for whichever room tab is selected.

@@ -37,7 +37,7 @@ namespace Norlera.Controller
 			get
 			{
 				// Re-derives the game from the id if the field was left at None.
-				if (m_GameId == EnchGameId.None)
+				if (m_GameId == EnchGameId.NONE)
 				{
 					m_GameId = (EnchGameId)Enum.Parse(typeof(EnchGameId), m_Id.ToString().Substring(0, 2));
 				}

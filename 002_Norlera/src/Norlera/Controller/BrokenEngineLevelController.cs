@@ -39,39 +39,39 @@ namespace Norlera.Controller
 		public ushort WorldNumber
 		{
 			get { return m_WorldNumber; }
-			private set { m_WorldNumber = value; }
+			set { m_WorldNumber = value; }
 		}
 		public ushort Number
 		{
 			get { return m_Number; }
-			private set { m_Number = value; }
+			set { m_Number = value; }
 		}
 
 		public ushort ScoreChocolate
 		{
 			get { return m_ScoreChocolate; }
-			private set { m_ScoreChocolate = value; }
+			set { m_ScoreChocolate = value; }
 		}
 		public ushort ScoreGold
 		{
 			get { return m_ScoreGold; }
-			private set { m_ScoreGold = value; }
+			set { m_ScoreGold = value; }
 		}
 		public ushort ScoreSilver
 		{
 			get { return m_ScoreSilver; }
-			private set { m_ScoreSilver = value; }
+			set { m_ScoreSilver = value; }
 		}
 
 		public ushort GearChance
 		{
 			get { return m_GearChance; }
-			private set { m_GearChance = value; }
+			set { m_GearChance = value; }
 		}
 		public ushort GearMax
 		{
 			get { return m_GearMax; }
-			private set { m_GearMax = value; }
+			set { m_GearMax = value; }
 		}
 
 		public Norlera.Model.BrokenEngineLevel Create()

@@ -39,7 +39,7 @@ namespace Norlera.Controller
 		public ushort Number
 		{
 			get { return m_Number; }
-			private set { m_Number = value; }
+			set { m_Number = value; }
 		}
 		
 		public List<BrokenEngineLevelController> Levels

@@ -455,6 +455,7 @@ namespace Norlera.Controller
         /// Passes straight through to the save model of the active account, so nothing is cached
         /// here despite the region name.
         /// </summary>
+        [System.Xml.Serialization.XmlIgnore]
         public int TotalBonusUsed
         {
             get
@@ -467,6 +468,7 @@ namespace Norlera.Controller
             }
         }
 
+        [System.Xml.Serialization.XmlIgnore]
         public int TotalFliesKilled
         {
             get

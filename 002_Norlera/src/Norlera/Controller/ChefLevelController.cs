@@ -58,7 +58,7 @@ namespace Norlera.Controller
                 return m_Day;
             }
 
-            private set
+            set
             {
                 m_Day = value;
             }
@@ -71,7 +71,7 @@ namespace Norlera.Controller
                 return m_Number;
             }
 
-            private set
+            set
             {
                 m_Number = value;
             }
@@ -84,7 +84,7 @@ namespace Norlera.Controller
                 return m_ScoreChocolate;
             }
 
-            private set
+            set
             {
                 m_ScoreChocolate = value;
             }
@@ -97,7 +97,7 @@ namespace Norlera.Controller
                 return m_ScoreGold;
             }
 
-            private set
+            set
             {
                 m_ScoreGold = value;
             }
@@ -110,7 +110,7 @@ namespace Norlera.Controller
                 return m_ScoreSilver;
             }
 
-            private set
+            set
             {
                 m_ScoreSilver = value;
             }

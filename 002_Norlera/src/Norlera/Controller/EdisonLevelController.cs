@@ -37,7 +37,7 @@ namespace Norlera.Controller {
             get {
                 return m_World;
             }
-            private set {
+            set {
                 m_World = value;
             }
         }
@@ -45,7 +45,7 @@ namespace Norlera.Controller {
             get {
                 return m_Number;
             }
-            private set {
+            set {
                 m_Number = value;
             }
         }
@@ -53,7 +53,7 @@ namespace Norlera.Controller {
             get {
 				return m_ScoreChocolate;
             }
-            private set {
+            set {
                 m_ScoreChocolate = value;
             }
         }
@@ -61,7 +61,7 @@ namespace Norlera.Controller {
             get {
                 return m_ScoreGold;
             }
-            private set {
+            set {
                 m_ScoreGold = value;
             }
         }
@@ -69,7 +69,7 @@ namespace Norlera.Controller {
             get {
                 return m_ScoreSilver;
             }
-            private set {
+            set {
                 m_ScoreSilver = value;
             }
         }

@@ -1,6 +1,5 @@
 using System;
 using Norlera.Model;
-using Norlera.View;
 using System.Collections.Generic;
 using UnityEngine;
 

@@ -1,5 +1,4 @@
 using Norlera.Model;
-using Norlera.View;
 
 namespace Norlera.Controller
 {

@@ -583,19 +583,19 @@ namespace Norlera.Controller
     public class StompLevelController
     {
         private ushort m_World;
-        public ushort World { get { return m_World; } private set { m_World = value; } }
+        public ushort World { get { return m_World; } set { m_World = value; } }
 
         private ushort m_Number;
-        public ushort Number { get { return m_Number; } private set { m_Number = value; } }
+        public ushort Number { get { return m_Number; } set { m_Number = value; } }
 
         private ushort m_ScoreChocolate;
-        public ushort ScoreChocolate { get { return m_ScoreChocolate; } private set { m_ScoreChocolate = value; } }
+        public ushort ScoreChocolate { get { return m_ScoreChocolate; } set { m_ScoreChocolate = value; } }
 
         private ushort m_ScoreGold;
-        public ushort ScoreGold { get { return m_ScoreGold; } private set { m_ScoreGold = value; } }
+        public ushort ScoreGold { get { return m_ScoreGold; } set { m_ScoreGold = value; } }
 
         private ushort m_ScoreSilver;
-        public ushort ScoreSilver { get { return m_ScoreSilver; } private set { m_ScoreSilver = value; } }
+        public ushort ScoreSilver { get { return m_ScoreSilver; } set { m_ScoreSilver = value; } }
 
         public StompLevelController()
         {
@@ -730,16 +730,16 @@ namespace Norlera.Controller
     public class UpgradeController
     {
         private int m_Id;
-        public int Id { get { return m_Id; } private set { m_Id = value; } }
+        public int Id { get { return m_Id; } set { m_Id = value; } }
 
         private EnchGameId m_GameId;
-        public EnchGameId GameId { get { return m_GameId; } private set { m_GameId = value; } }
+        public EnchGameId GameId { get { return m_GameId; } set { m_GameId = value; } }
 
         private string m_Name;
-        public string Name { get { return m_Name; } private set { m_Name = value; } }
+        public string Name { get { return m_Name; } set { m_Name = value; } }
 
         private int m_Cost;
-        public int Cost { get { return m_Cost; } private set { m_Cost = value; } }
+        public int Cost { get { return m_Cost; } set { m_Cost = value; } }
 
         public UpgradeController()
         {
