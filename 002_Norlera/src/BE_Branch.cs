@@ -41,7 +41,7 @@ public class BE_Branch : MonoBehaviour
 		m_Togglers = Cut.GetComponentsInChildren<BE_MaterialToggle>();
 
 		// Update only runs while the branch is visible.
-		var event_observer = gameObject.AddComponent<VisibleEventGroup>();
+		var event_observer = gameObject.AddComponent<VisibleEventSender>();
 		event_observer.BecameVisibleEvent += () => this.enabled = true;
 		event_observer.BecameInvisibleEvent += () => this.enabled = false;
 	}

@@ -59,7 +59,7 @@ public class CH_DaySelect : MonoBehaviour
 		m_Border.GetComponent<TBTap>().enabled = value;
 	}
 	
-	public void Setup(bool dayUnlocked, List<Norlera.Controller.ChefLevelController> lvlControllers)
+	public void Setup(bool dayUnlocked, List<Norlera.Controller.ChefLevelController> lvlControllers = null)
 	{
 		Unlocked = dayUnlocked;
 		

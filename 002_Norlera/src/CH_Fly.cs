@@ -215,7 +215,7 @@ public class CH_Fly : MonoBehaviour
 		m_State = State.Carrying;
 
 		// For this type nothing is spawned and null is returned; the fly still escapes.
-		if(ingrData.IngredientType== CH_IngredientData.IType._temp1)
+		if(ingrData.IngredientType== Norlera.Model.Chef.Ingredient.None)
 		{
 			m_IngrCarrying = null;
 		}

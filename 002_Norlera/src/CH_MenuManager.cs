@@ -60,7 +60,7 @@ public class CH_MenuManager : MonoBehaviour {
             m_DaySelects[(int)ds.dayId] = ds;
         }
 		
-		GameDataController.SelectedGame = GalbetecGameId.CH;
+		GameDataController.SelectedGame = EnchGameId.CH;
 		
 		BtnStartTutorial.OnClickEvent += TutorialStartHandler;
     }
@@ -74,7 +74,7 @@ public class CH_MenuManager : MonoBehaviour {
 		ChefController.SelectedDay = 7;
 		ChefController.SelectedLevel = 0;
         StartLoad();
-        GL_Loading.Instance.LoadScene(Scenes_Galbetec.CH_Tutorial);
+        GL_Loading.Instance.LoadScene(Scenes_Ench.CH_Tutorial);
     }
     
     void Start() {
@@ -208,7 +208,7 @@ public class CH_MenuManager : MonoBehaviour {
             return;
         }
         StartLoad();
-        GL_Loading.Instance.LoadScene(Scenes_Galbetec.kitchen);
+        GL_Loading.Instance.LoadScene(Scenes_Ench.kitchen);
     }
     
     public void OpenDetailScreen(BE_MenuDetailScreens type, bool skip = false) {

@@ -142,18 +142,18 @@ public class CH_Spawner : MonoBehaviour
 		}
 		objectsOnScene.AddRange(m_SpecialInGame);
 
-		// Type.Invalid means everything turns into ingredients. The ideal type is chosen once, so
+		// Type.Ingredient means everything turns into ingredients. The ideal type is chosen once, so
 		// all become the same ingredient.
 		CH_IngredientData data = new CH_IngredientData(Ingredient.Invalid);
-		if (type == CH_PooledRigidbody.Type.Invalid) {
+		if (type == CH_PooledRigidbody.Type.Ingredient) {
 			data.IngredientType = SelectNextIdealItem();
 		}
 		
 		foreach (CH_PooledRigidbody o in objectsOnScene) {
 			bool spawnNew = true;
-			// Invalid marks an ingredient here. Ingredients already in the pan and powerups are
+			// Ingredients already in the pan and powerups are
 			// left alone.
-			if (o.RBType == CH_PooledRigidbody.Type.Invalid) {
+			if (o.RBType == CH_PooledRigidbody.Type.Ingredient) {
 				spawnNew = (o.GetComponent<CH_Ingredient>().CurrentState != CH_Ingredient.State.InPan);
 			} 
 			else {
@@ -161,7 +161,7 @@ public class CH_Spawner : MonoBehaviour
 			}
 			
 			if (spawnNew) {
-				if (type != CH_PooledRigidbody.Type.Invalid) {
+				if (type != CH_PooledRigidbody.Type.Ingredient) {
 					// The replacement takes the old item's position and an upward velocity of 4
 					// before the old item is ditched.
 					SpawnPrbAt(type, (Vector2)o.transform.localPosition, Vector3.up * 4f);
@@ -397,7 +397,7 @@ public class CH_Spawner : MonoBehaviour
 	// spawns a pooled rigidbody item (powerup, cutter, gear, ...) at a scene position
 	public CH_PooledRigidbody SpawnPrbAt(CH_PooledRigidbody.Type type, Vector2 startPos, Vector3 startVelocity)
 	{
-		// Types without a case, such as Invalid, fall back to the Powerup pool.
+		// Types without a case, such as Ingredient, fall back to the Powerup pool.
 		CH_PoolManager.CH_PoolElement element = CH_PoolManager.CH_PoolElement.Powerup;
 		
 		// select the pool element by type		

@@ -483,7 +483,7 @@ public class ED_Controller : MonoBehaviour
 	void ExitTip()
 	{
 		Time.timeScale = 1.0f;
-		ST_AudioManager.Instance.ResumeLoopingSounds();
+		ED_AudioManager.Instance.ResumeLoopingSounds();
 		m_UIController.HideTip();
 	}
 

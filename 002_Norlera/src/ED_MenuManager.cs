@@ -85,7 +85,7 @@ public class ED_MenuManager : MonoBehaviour
 		MenuCam.ArrivedEvent += CamArrivedHandler;
 		
 		// Marks this game as the selected one for shared data.
-		GameDataController.SelectedGame = GalbetecGameId.ED;
+		GameDataController.SelectedGame = EnchGameId.ED;
 	}
 	
 	void Start()
@@ -157,7 +157,7 @@ public class ED_MenuManager : MonoBehaviour
         m_CurrentWorld = worldId;
         var i = (int)worldId;
         EdisonController.SelectedWorld = i - 1;
-        WorldDetail.Show(i);
+        WorldDetail.Show(i, true);
     }
 	
 	void CamArrivedHandler()
@@ -213,7 +213,7 @@ public class ED_MenuManager : MonoBehaviour
     {
         EdisonController.SelectedWorld = 0;
         EdisonController.SelectedLevel = 0;
-        StartCoroutine(WaitForTickAndLoadCR(Scenes_Galbetec.ED_Tutorial.ToString()));
+        StartCoroutine(WaitForTickAndLoadCR(Scenes_Ench.ED_Tutorial.ToString()));
     }
 
     public void Back()
@@ -229,7 +229,7 @@ public class ED_MenuManager : MonoBehaviour
         }
         else
         {
-            StartCoroutine(WaitForTickAndLoadCR(Scenes_Galbetec.basement.ToString()));
+            StartCoroutine(WaitForTickAndLoadCR(Scenes_Ench.basement.ToString()));
         }
     }
 

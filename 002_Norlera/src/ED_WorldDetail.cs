@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using Norlera.Controller;
 
 public class ED_WorldDetail : MonoBehaviour
 {

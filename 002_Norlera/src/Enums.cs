@@ -63,12 +63,12 @@ public enum ST_CycleType {Loop, PingPong}
 public enum ST_PathRepeat {None, Infinite}
 
 public enum SpawnType {Cutter, Rotten, OptimalIngredient, RandomIngredient, OptimalGold, RandomGold, Gear, 
-		SecretIngredient, RandomUnwanted}
+		SecretIngredient, RandomUnwanted, Invalid}
 public enum StarType {None, Chocolate, Silver, Gold}
 
 public enum InventoryItemId {Map, Polaroid, Lp, Riddle}
 public enum RoomId {Hall, Garden, Living, Kitchen, Basement}
-public enum STORE_Screen {Main, ED, ST, CH, BE, Working}
+public enum STORE_Screen {Main, ED, ST, CH, BE, Working, NONE}
 
 /// <summary>
 /// Indentation hints at grouping, but values are flat and sequential: NONE 0 to Scrn_Puzzle 6.

@@ -9,8 +9,8 @@ using UnityEngine;
 [Serializable]
 public class CollisionMatrixEntry
 {
-    public Layers_Galbetec              layer1;
-    public Layers_Galbetec              layer2;
+    public Layers_Ench                 layer1;
+    public Layers_Ench                 layer2;
     public bool                     ignoreCollision;
 }
 

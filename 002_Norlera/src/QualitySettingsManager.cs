@@ -44,7 +44,7 @@ public class QualitySettingsManager : MonoBehaviour
     {        
         QualitySettings.vSyncCount = (int)data.VSync;
         // targetFrameRate is set only when vsync is off. A value of -1 keeps the platform default.
-        if( data.VSync == VSyncOptions.DontSync ) {
+        if( data.VSync == VSyncOptions.Off ) {
             Application.targetFrameRate = data.VSyncOffTargetFrameRate;
         }
         QualitySettings.antiAliasing = (int)data.AA;

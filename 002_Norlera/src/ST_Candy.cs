@@ -10,11 +10,11 @@ public class ST_Candy : MonoBehaviour
 	public event System.Action<ST_Candy> CollectedEvent = (ST_Candy candy) => { };
 	
 	private PoolComponent m_PC;
-	private FakeShadow m_Shadow;
+	private TH_FakeShadow m_Shadow;
 	
 	private void Awake()
 	{
-		m_Shadow = GetComponentInChildren<FakeShadow>();
+		m_Shadow = GetComponentInChildren<TH_FakeShadow>();
 		m_PC = GetComponent<PoolComponent>();
 		
 		if (m_PC != null) 
@@ -62,8 +62,8 @@ public class ST_Candy : MonoBehaviour
 			if (ST_Controller.Instance.TryCollectCandy(type, this))
 			{
 				ST_PoolManager.ST_PoolTypeParticles candyType = IsBig
-					? ST_PoolManager.ST_PoolTypeParticles.BigCandyCollect
-					: ST_PoolManager.ST_PoolTypeParticles.CandyCollect;
+					? ST_PoolManager.ST_PoolTypeParticles.CandyBig
+					: ST_PoolManager.ST_PoolTypeParticles.CandyNormal;
 
 				ParticleSystem candyCollect = ST_PoolManager.Instance.FetchParticleSystem(candyType).GetComponent<ParticleSystem>();
 				candyCollect.transform.position = transform.position;

@@ -277,7 +277,7 @@ public class ST_Controller : MonoBehaviour {
   }
 
   private void ToLevelSelect() {
-    GL_Loading.Instance.LoadScene(Scenes_Galbetec.ST_Menu);
+    GL_Loading.Instance.LoadScene(Scenes_Ench.ST_Menu);
   }
 
   private void ReloadLevel() {

@@ -35,7 +35,7 @@ public class TH_CamManager : MonoBehaviour {
     }
 
     private void Start() {
-        if (DataController.Instance.GameData.AccountGlobalController.RoomListController.CurrentRoom.Id == RoomId.SecretRoom) {
+        if (DataController.Instance.GameData.AccountGlobalController.RoomListController.CurrentRoom.Id == RoomId.Hall) {
             m_RewardGroupCamDict.Add(TH_TapItem.Hall_GoldTrophies, GameObject.Find("GOLD_TROPHY_CAM").GetComponent<Camera>());
             m_RewardGroupCamDict.Add(TH_TapItem.Hall_Paintings, GameObject.Find("REWARD_HALL_PAINTING_CAM").GetComponent<Camera>());
         }

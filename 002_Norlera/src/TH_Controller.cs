@@ -1447,7 +1447,7 @@ public class TH_Controller : MonoBehaviour
 			m_UIManager.ShowRewardInfo(rewardInfo);
 
 			// The indexer throws if no TH_Reward is linked to this achievement.
-			m_RewardsDict[m_CurrentReward.LinkedAchievement].PlayShowAnimation();
+			m_RewardsDict[m_CurrentReward.LinkedAchievement].PlayShowAnimation(CamFadeDuration);
 
 			// Each reward shows for 7 s. The fade starts at 6.7 s so the screen is black when the
 			// next reward or state appears.

@@ -246,6 +246,15 @@ public class TH_UIManager : MonoBehaviour
 		}
 	}
 
+	/// <summary>The interactive item offered now, slot 1 before slot 2; null if none.</summary>
+	public TH_InteractiveItem CurrentTarget
+	{
+		get {
+			TH_Tappable item = m_Interact1Item != null ? m_Interact1Item : m_Interact2Item;
+			return item != null ? item.GetComponent<TH_InteractiveItem>() : null;
+		}
+	}
+
 	// Public functions
 	public void ShowInteraction(TH_Tappable tappable)
 	{

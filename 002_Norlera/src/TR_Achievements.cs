@@ -23,7 +23,7 @@ public class TR_Achievements : MonoBehaviour
 		int achieved = 0;
 		int available = 0;
 		// Label shows achieved over available, e.g. 3/10.
-		achievements.FetchAchievementCountForGame(gameId, out achieved, out available);
+		achievements.FetchAchievementCountForGame(gameId, ref achieved, ref available);
 
 		m_LblAmount.text = achieved.ToString() + "/" + available.ToString();
 	}

@@ -50,7 +50,7 @@ public class UIScoreList :MonoBehaviour
 	void Start ()
 	{
 		// World 1 of the selected game is built automatically unless the selection is None or GL.
-		if (GameDataController .SelectedGame !=EnchGameId .None 
+		if (GameDataController .SelectedGame !=EnchGameId .NONE 
 		    &&GameDataController .SelectedGame !=EnchGameId .GL )
 		{
 			Create (GameDataController .SelectedGame ,1 );

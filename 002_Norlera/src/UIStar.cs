@@ -3,14 +3,14 @@ using Norlera.Controller;
 
 public class UIStar : MonoBehaviour
 {
-    private StarType m_CurrentStar = StarType.NONE;
+    private StarType m_CurrentStar = StarType.None;
     /// <summary>
     /// This field is static, so every star shares it. Each Awake resets it, so SetGameId reloads
     /// the textures even when another star already set the same game.
     /// </summary>
     private static EnchGameId m_CurrentGameId = EnchGameId.NONE;
 
-    public StarType InitialStar = StarType.NONE;
+    public StarType InitialStar = StarType.None;
     public EnchGameId InitialGameId = EnchGameId.NONE;
 
     public Material MatChocolate;
@@ -73,7 +73,7 @@ public class UIStar : MonoBehaviour
     private void UpdateStar ()
     {
         // The star stays hidden until both a game id and a star type are set.
-        if (m_CurrentGameId == EnchGameId.NONE || m_CurrentStar == StarType.NONE)
+        if (m_CurrentGameId == EnchGameId.NONE || m_CurrentStar == StarType.None)
         {
             m_TexStar.enabled = false;
         }
@@ -97,7 +97,7 @@ public class UIStar : MonoBehaviour
             case StarType.Gold:
                 return MatGold;
 
-            case StarType.NONE:
+            case StarType.None:
             default:
                 return null;
         }
@@ -122,7 +122,7 @@ public class UIStar : MonoBehaviour
 			texPath += "GOLD";
 			break;
 
-            case StarType.NONE:
+            case StarType.None:
 			default:
 			return null;
 		}

@@ -43,7 +43,7 @@ public class _InstructionsMenu : MonoBehaviour
             if( m_PageIndex == 4 ) {
 
                 WaitManager.Instance.WaitAndCall( 0.1f, () => {
-                    Application.LoadLevel( Scenes_Galbetec.BE_Menu.ToString() );
+                    Application.LoadLevel( Scenes_Ench.BE_Menu.ToString() );
                 });
 
                 foreach( GameObject obj in HideOnLoad ) {

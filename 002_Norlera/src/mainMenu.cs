@@ -109,7 +109,7 @@ public class MainMenu : MonoBehaviour
         float yPadding = 5f;
 
         if( GUI.Button ( new Rect( leftX, topY, wButton, hButton ), "Broken Engine" ) ) {
-            Application.LoadLevel ( Scenes_Galbetec.BE_Menu.ToString() );
+            Application.LoadLevel ( Scenes_Ench.BE_Menu.ToString() );
         }
         topY += yPadding + hButton;
 
