@@ -75,5 +75,39 @@ namespace Norlera.Tests
             reread = new GameDataController();
             Assert.False(reread.AccountGlobalController.IsTaken(0));
         }
+
+        [Fact]
+        public void LevelProgressIsKeptPerAccountAndPerLevel()
+        {
+            GameDataController data = Boot();
+            data.CreateAccount(0, "Ann");
+            data.CreateAccount(1, "Bob");
+            var levels = data.ChefController.Levels;
+            ChefLevelController day2level3 = levels.Find(l => l.Day == 2 && l.Number == 3);
+
+            data.SwitchAccount(0);
+            day2level3.Highscore = 500;
+            data.SwitchAccount(1);
+            Assert.Equal(0, day2level3.Highscore);
+            data.SaveData();
+
+            var reread = new GameDataController();
+            Assert.Equal(500, reread.ChefController.Levels.Find(l => l.Day == 2 && l.Number == 3).GetHighscore(0));
+            Assert.All(reread.ChefController.Levels.FindAll(l => l.Day != 2 || l.Number != 3), l => Assert.Equal(0, l.GetHighscore(0)));
+        }
+
+        [Fact]
+        public void ASlotThatDoesNotLoadIsFreeAndTheOthersStay()
+        {
+            GameDataController data = Boot();
+            data.CreateAccount(0, "Ann");
+            data.CreateAccount(1, "Bob");
+            PlayerPrefs.SetString(SaveDataController.PPID_Account + 1, "not base64 data");
+
+            var reread = new GameDataController();
+            Assert.True(reread.AccountGlobalController.IsTaken(0));
+            Assert.False(reread.AccountGlobalController.IsTaken(1));
+            Assert.Equal(-1, reread.ActiveAccount);
+        }
     }
 }
