@@ -209,10 +209,11 @@ public class STORE_UIManager : MonoBehaviour {
         SK.GetProductList(gameObject, "GeneralStoreCB");
     }
     void StartAccessingStore() {
-        BackBtn.enabled = false;
         LclStoreInfo.key = "STO_Accessing";
         LclStoreInfo.Localize();
         ActivateScreen(STORE_Screen.Working);
+        // After ActivateScreen, which enables Back: leaving now would lose the store's answer.
+        BackBtn.enabled = false;
     }
     void UpdateButtons() {
         BuyAllBtn.UpdateState();
