@@ -182,6 +182,25 @@ namespace Norlera.Tests
         }
 
         [Fact]
+        public void TheWelcomeTapArrivesThroughTheUICamera()
+        {
+            Menu m = OpenMenu();
+            var eye = new GameObject("UI Camera");
+            eye.transform.position = new Vector3(0f, 0f, -10f);
+            eye.AddComponent<Camera>().orthographic = true;
+            eye.AddComponent<UICamera>();
+            m.Driver.ScrnWelcome.BtnWelcome.gameObject.AddComponent<BoxCollider>();
+            var center = new Vector3(Screen.width / 2f, Screen.height / 2f, 0f);
+
+            UnityHost.SetMouse(center, true);
+            UnityHost.Frame();
+            Assert.False(Shown(m.Driver.ScrnAccounts));
+            UnityHost.SetMouse(center, false);
+            UnityHost.Frame();
+            Assert.True(Shown(m.Driver.ScrnAccounts));
+        }
+
+        [Fact]
         public void SoundAndMusicSwitchesAreStoredAndReadBackOnTheNextStart()
         {
             Menu m = OpenMenu();
