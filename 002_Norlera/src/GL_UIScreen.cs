@@ -11,8 +11,6 @@ public class GL_UIScreen : MonoBehaviour
 {
 	public UITweener[] Tweens = new UITweener[0];
 
-	public bool IsShown { get; private set; }
-
 	public event Action ShowStartEvent = delegate { };
 	public event Action ShowCompleteEvent = delegate { };
 	public event Action HideStartEvent = delegate { };
@@ -20,7 +18,6 @@ public class GL_UIScreen : MonoBehaviour
 
 	public void Show ()
 	{
-		IsShown = true;
 		gameObject.SetActive(true);
 		StopCoroutine("TransitionCR");
 		ShowStartEvent();
@@ -29,7 +26,6 @@ public class GL_UIScreen : MonoBehaviour
 
 	public void Hide ()
 	{
-		IsShown = false;
 		HideStartEvent();
 		if (gameObject.activeInHierarchy)
 		{
