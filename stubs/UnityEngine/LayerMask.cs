@@ -11,18 +11,11 @@ namespace UnityEngine
         public static implicit operator int(LayerMask mask) { return mask.m_Mask; }
         public static implicit operator LayerMask(int intVal) { LayerMask m; m.m_Mask = intVal; return m; }
 
-        public static string LayerToName(int layer) { return layer >= 0 && layer < s_Names.Length ? s_Names[layer] : ""; }
         public static int NameToLayer(string layerName)
         {
             if (!string.IsNullOrEmpty(layerName))
                 for (int i = 0; i < s_Names.Length; i++) if (s_Names[i] == layerName) return i;
             return -1;
-        }
-        public static int GetMask(params string[] layerNames)
-        {
-            int mask = 0;
-            foreach (string name in layerNames) { int layer = NameToLayer(name); if (layer != -1) mask |= 1 << layer; }
-            return mask;
         }
     }
 }

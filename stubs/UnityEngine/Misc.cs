@@ -34,7 +34,6 @@ namespace UnityEngine
         }
         public string url { get { return m_Url; } }
         public string error { get { return m_Error; } }
-        public bool isDone { get { return true; } }
         public static WWW LoadFromCacheOrDownload(string url, int version) { return new WWW(url); }
     }
 }

@@ -1,12 +1,9 @@
-// Stand-in for Unity's Random (UnityEngine): seeded pseudo-random numbers, vectors and rotations.
+// Stand-in for Unity's Random (UnityEngine): pseudo-random numbers, vectors and rotations.
 namespace UnityEngine
 {
     public sealed class Random
     {
-        static int s_Seed = System.Environment.TickCount;
-        static System.Random s_Rng = new System.Random(s_Seed);
-
-        public static int seed { get { return s_Seed; } set { s_Seed = value; s_Rng = new System.Random(value); } }
+        static System.Random s_Rng = new System.Random();
 
         // 0..1 inclusive, as Unity's.
         public static float value { get { return s_Rng.Next(0, (1 << 24) + 1) / (float)(1 << 24); } }
