@@ -26,6 +26,10 @@ namespace UnityEngine
             set { s_DataFolder = value; }
         }
 
+        // What the game threw inside a frame (logged, as Unity does, and kept here for the host) since the last Reset.
+        internal static readonly List<Exception> s_Exceptions = new List<Exception>();
+        public static IList<Exception> Exceptions { get { return s_Exceptions; } }
+
         // Raised after Application.LoadLevel has switched to the level (the host may then build its objects).
         public static event Action<string> SceneLoaded;
 
@@ -49,6 +53,7 @@ namespace UnityEngine
             Application.s_LoadedLevelName = "";
             Application.s_PendingLevel = null;
             s_InFrame = false;
+            s_Exceptions.Clear();
             DataFolder = dataFolder;
             PlayerPrefs.Load();
         }

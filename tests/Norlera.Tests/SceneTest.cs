@@ -22,10 +22,13 @@ namespace Norlera.Tests
             UnityHost.Reset(DataFolder);
         }
 
+        // A test fails when the game threw inside a frame, even where Unity would only have logged it.
         public void Dispose()
         {
+            var thrown = new System.Collections.Generic.List<Exception>(UnityHost.Exceptions);
             UnityHost.Reset(DataFolder);
             Directory.Delete(DataFolder, true);
+            Assert.Empty(thrown);
         }
 
         protected static T Add<T>(string name) where T : Component

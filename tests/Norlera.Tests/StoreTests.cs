@@ -40,22 +40,6 @@ namespace Norlera.Tests
             UnityHost.Frames(4);
         }
 
-        /// <summary>Plays the loading scene GL_Loading.LoadScene switched to, until it loads the scene asked for.</summary>
-        static string PassLoading()
-        {
-            Assert.Equal("loading", Application.loadedLevelName);
-            GameObject root = new GameObject("UILoading");
-            root.SetActive(false);
-            root.AddComponent<UIRoot>();
-            root.AddComponent<MobileOrientation>();
-            GL_UILoading loading = root.AddComponent<GL_UILoading>();
-            loading.LclTitle = LocalizedLabel(root, "LblTitle");
-            loading.TexIcon = Child(root, "TexIcon").AddComponent<UITexture>();
-            root.SetActive(true);
-            for (int i = 0; i < 10 && Application.loadedLevelName == "loading"; i++) UnityHost.Frame();
-            return Application.loadedLevelName;
-        }
-
         /// <summary>
         /// The store scene: the billing service, the six screens, the five buy buttons on the main screen, a
         /// 'to store' button on each game's screen, back, re-download, the info label.
@@ -109,7 +93,7 @@ namespace Norlera.Tests
         static STORE_UIManager OpenStore()
         {
             DataController.Instance.GameData.BrokenEngineController.StartLevel(1, 6);
-            Assert.Equal("store", PassLoading());
+            Assert.Equal("store", SceneParts.PassLoading());
             STORE_UIManager store = StoreScene();
             Click(store.ToStoreButtons[3]);
             return store;
@@ -121,10 +105,10 @@ namespace Norlera.Tests
             BrokenEngineController be = BootTests.Boot().BrokenEngineController;
 
             be.StartLevel(1, 5);
-            Assert.Equal("BE_T1_05", PassLoading());
+            Assert.Equal("BE_T1_05", SceneParts.PassLoading());
 
             be.StartLevel(1, 6);
-            Assert.Equal("store", PassLoading());
+            Assert.Equal("store", SceneParts.PassLoading());
             Assert.Equal(STORE_Screen.BE, STORE_UIManager.RequestedScreen);
             Assert.Equal(Scenes_Ench.BE_Menu, STORE_UIManager.ReturnScene);
         }
@@ -134,7 +118,7 @@ namespace Norlera.Tests
         {
             BootTests.Boot().CreateAccount(0, "Ann");
             DataController.Instance.GameData.BrokenEngineController.StartLevel(1, 6);
-            PassLoading();
+            SceneParts.PassLoading();
             STORE_UIManager store = StoreScene();
             Assert.True(Shows(store, store.ScreenBE));
 
@@ -147,7 +131,7 @@ namespace Norlera.Tests
             Assert.True(store.BuyBEBtn.Btn.enabled);
 
             Click(store.BackBtn);
-            Assert.Equal("BE_Menu", PassLoading());
+            Assert.Equal("BE_Menu", SceneParts.PassLoading());
         }
 
         [Fact]
@@ -180,7 +164,7 @@ namespace Norlera.Tests
             Assert.Equal(STORE_BuyManager.GEARS_SINGLE, data.AccountGlobalController.Gears(0));
             Assert.Equal(STORE_BuyManager.GEARS_SINGLE, data.AccountGlobalController.Gears(3));
             Click(store.BackBtn);
-            Assert.Equal("BE_Menu", PassLoading());
+            Assert.Equal("BE_Menu", SceneParts.PassLoading());
 
             // A restart: the flag and the gears are read back; the store reporting the purchase again gives nothing.
             UnityHost.Reset(DataFolder);
@@ -188,7 +172,7 @@ namespace Norlera.Tests
             Assert.True(STORE_BuyManager.Instance.BoughtBE);
             data.StompController.SetCurrentSelection(0, 3);
             GL_Loading.Instance.LoadScene(Scenes_Ench.ST_W1_04);
-            Assert.Equal("store", PassLoading());
+            Assert.Equal("store", SceneParts.PassLoading());
             store = StoreScene();
             GST_StoreKit.TestReportPurchase(PID_BE);
             Click(store.ToStoreButtons[1]);
@@ -198,7 +182,7 @@ namespace Norlera.Tests
 
             // A bought game's paid levels go where asked.
             data.BrokenEngineController.StartLevel(1, 6);
-            Assert.Equal("BE_T1_06", PassLoading());
+            Assert.Equal("BE_T1_06", SceneParts.PassLoading());
         }
 
         [Fact]
@@ -238,14 +222,14 @@ namespace Norlera.Tests
         {
             BootTests.Boot().CreateAccount(0, "Ann");
             GL_Loading.Instance.LoadScene(Scenes_Ench.BE_Menu);
-            PassLoading();
+            SceneParts.PassLoading();
             UIStoreLink link;
             UIStoreBtn storeBtn = MenuStoreButtons(STORE_Screen.BE, out link);
             Assert.True(storeBtn.transform.GetChild(0).gameObject.activeSelf);
             Assert.False(link.transform.GetChild(0).gameObject.activeSelf);
 
             Click(storeBtn.GetComponentInChildren<UIButtonEvent>());
-            Assert.Equal("store", PassLoading());
+            Assert.Equal("store", SceneParts.PassLoading());
             Assert.Equal(STORE_Screen.BE, STORE_UIManager.RequestedScreen);
             Assert.Equal(Scenes_Ench.BE_Menu, STORE_UIManager.ReturnScene);
 
@@ -254,7 +238,7 @@ namespace Norlera.Tests
             GST_StoreKit.TestReportPurchase(PID_BE);
             Click(store.BuyBEBtn.Btn);
             Click(store.BackBtn);
-            Assert.Equal("BE_Menu", PassLoading());
+            Assert.Equal("BE_Menu", SceneParts.PassLoading());
             storeBtn = MenuStoreButtons(STORE_Screen.BE, out link);
             Assert.False(storeBtn.transform.GetChild(0).gameObject.activeSelf);
             Assert.True(link.transform.GetChild(0).gameObject.activeSelf);
