@@ -37,12 +37,12 @@ public class CH_UIIngredientSlot : MonoBehaviour {
     }
 
     /// <summary>
-    /// Setup must have run before this, since the outline sprite only exists after Setup.
+    /// A pooled slot (the fridge's) starts before its Setup; the outline sprite only exists after Setup,
+    /// which makes it pixel-perfect itself.
     /// </summary>
     void Start(){
         Initialize();
         m_SprtIngredient.MakePixelPerfect();
-        m_SprtOutline.MakePixelPerfect();
     }
 
     /// <summary>

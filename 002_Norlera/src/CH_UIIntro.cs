@@ -29,8 +29,11 @@ public class CH_UIIntro : MonoBehaviour {
             m_SprtMenu.MakePixelPerfect();
         }
         
-        m_LclName.key = DataController.Instance.GameData.ChefController.Level().Name;
-        m_LclName.Localize();
+        // The tutorial (selected day 7) has no level entry to name it.
+        if (!CH_Controller.Instance.IsTutorial) {
+            m_LclName.key = DataController.Instance.GameData.ChefController.Level().Name;
+            m_LclName.Localize();
+        }
     }
     
     void OnEnable(){

@@ -229,8 +229,18 @@ public class DEBUG_UI : MonoBehaviour {
         DATA.AccountGlobalController.SumGears(amount);
 		Log("Gears +" + amount + ", total = " + DATA.AccountGlobalController.Gears().ToString());
     }
+    /// <summary>
+    /// Asks the store's billing for the pack (the store's "full_game_pack"), as the store's Buy All does; the
+    /// pack is granted only when billing reports the purchase.
+    /// </summary>
     private void BuyAll() {
-        STORE_BuyManager.Instance.BuyPack();
+        ((GST_StoreKit)FindObjectOfType(typeof(GST_StoreKit))).BuyProduct(gameObject, "BuyAllCB", "full_game_pack", 1);
+    }
+    private void BuyAllCB(StoreKitCollection.StoreKitResponse response) {
+        if (response.responseType == StoreKitCollection.eResponseType.purchaseSuccessful) {
+            STORE_BuyManager.Instance.BuyPack();
+        }
+        Log("Buy All: " + response.responseType);
     }
     private void UnlockRooms() {
         DATA.AccountGlobalController.RoomListController.Room(RoomId.Garden).SetDiscovered();

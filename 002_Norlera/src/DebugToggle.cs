@@ -27,9 +27,9 @@ public class DebugToggle : MonoBehaviour {
 					ToggledObjects[m_disabledIndex].SetActive(false);
 				}
 				else {
-					// After the last object is reshown, the index returns to 0, so the next tick
-					// hides the first one again.
-					m_disabledIndex = 0;
+					// After the last object is reshown, the index returns to 0 (with the increment below),
+					// so the next tick hides the first one again.
+					m_disabledIndex = -1;
 				}
 			}
 

@@ -253,7 +253,7 @@ public class ED_MenuManager : MonoBehaviour
         // Hack - WaitForSeconds isn't available when the game object isn't even active
         WaitManager.Instance.WaitAndCall(0.4f, () =>
                                                {
-                                                   if (m_OpenDetailScreen == BE_MenuDetailScreens.None)
+                                                   if (m_OpenDetailScreen != BE_MenuDetailScreens.None)
                                                    {
                                                        m_DetailScreens[(int)m_OpenDetailScreen].gameObject.SetActive(true);
                                                        m_DetailScreens[(int)m_OpenDetailScreen].PlayTween(true, true);
@@ -269,7 +269,7 @@ public class ED_MenuManager : MonoBehaviour
         SetCollidersEnabled(false);
         ButtonsTween.PlayTween(0, false);
         WorldBtnsTween.Play(false);
-        if (m_OpenDetailScreen == BE_MenuDetailScreens.None)
+        if (m_OpenDetailScreen != BE_MenuDetailScreens.None)
         {
             
             m_DetailScreens[(int)m_OpenDetailScreen].PlayTween(false, true);

@@ -135,5 +135,7 @@ public class PuzzleController {
         SaveDataController.Instance.PuzzlePiecesBought++;
         // If the pool is already empty the purchase is still counted but no piece is handed out.
         PuzzlePieceAchieved();
+        // Saved at once, as a bought upgrade is, so the spent gears and the piece survive a restart.
+        gdc.SaveData();
     }
 }

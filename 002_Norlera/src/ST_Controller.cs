@@ -277,6 +277,8 @@ public class ST_Controller : MonoBehaviour {
   }
 
   private void ToLevelSelect() {
+    // The pause screen's exit comes here at time scale 0, and the menu has no ST_Controller to reset it.
+    Time.timeScale = 1.0f;
     GL_Loading.Instance.LoadScene(Scenes_Ench.ST_Menu);
   }
 

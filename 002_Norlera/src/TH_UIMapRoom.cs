@@ -44,10 +44,10 @@ public class TH_UIMapRoom : MonoBehaviour
 	private void UpdateState()
 	{
         //Tutorial Timeout. Barn
-        bool hideGarden = (Room == RoomId.Garden && DataController.Instance.GameData.AccountGlobalController.TutorialStep == 6);
+        bool lockedByTutorial = (Room != RoomId.Garden && DataController.Instance.GameData.AccountGlobalController.TutorialStep == 6);
         
-        // During tutorial step 6 the Garden shows as locked even once discovered.
-        bool unlocked = m_RoomListController.Room(Room).IsDiscovered && !hideGarden;
+        // During tutorial step 6 only the Garden, where step 7 starts, shows unlocked.
+        bool unlocked = m_RoomListController.Room(Room).IsDiscovered && !lockedByTutorial;
 		m_Lock.SetActive(!unlocked);
 		m_Btn.GetComponent<UISprite>().alpha = (unlocked) ? 1f : TH_UIMap.DisabledAlpha;
 		m_Lbl.alpha = (unlocked) ? 1f : TH_UIMap.DisabledAlpha;

@@ -42,13 +42,14 @@ public class TR_Puzzle : MonoBehaviour {
 		m_Puzzle.HighlightStoppedEvent += HighlightStoppedHandler;
 
 		m_PuzzleList.DragReleaseEvent += DragReleaseHandler;
-		m_PuzzleList.BuyPieceItem.StartBuyEvent += StartBuyHandler;
 
 		BtnBuyConfirm.OnClickEvent += BuyConfirmHandler;
 		BtnBuyCancel.OnClickEvent  += BuyCancelHandler;
 	}
 
 	private void Start() {
+		// The list's Awake, which finds its buy item, has run by now (Awake order across objects is not set).
+		m_PuzzleList.BuyPieceItem.StartBuyEvent += StartBuyHandler;
 		// The list is built before the first puzzle so its pieces exist when the board is created.
 		m_PuzzleList.Create();
 		CreatePuzzle();

@@ -23,6 +23,15 @@ public class UIAchievementList : MonoBehaviour
 		m_DragPanel = transform.parent != null ? transform.parent.GetComponent<UIDraggablePanel>() : null;
 	}
 
+	void Start()
+	{
+		// A game menu's list shows the selected game, as UIScoreList does; the trophy room (NONE) picks by tab.
+		if (GameDataController.SelectedGame != EnchGameId.NONE && GameDataController.SelectedGame != EnchGameId.GL)
+		{
+			Create(GameDataController.SelectedGame);
+		}
+	}
+
 
 	// PUBLIC ==================
 	public void Create(EnchGameId gameId)

@@ -61,7 +61,7 @@ public class UpdateHandler
         m_RemoveList.Clear();
 
         // Actualiza todos los métodos suscritos
-        foreach (Action action in m_Handlers.Values)
+        foreach (Action action in new List<Action>(m_Handlers.Values))
         {
             action();
         }

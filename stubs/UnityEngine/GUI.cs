@@ -1,4 +1,6 @@
-// Stand-in for Unity's immediate-mode GUI (UnityEngine): GUI, GUILayout, GUIStyle; nothing is drawn, no button is pressed.
+// Stand-in for Unity's immediate-mode GUI (UnityEngine): GUI, GUILayout, GUIStyle; nothing is drawn. A GUI button is pressed
+// when the host's click (mouse released this frame) falls in its rect (GUI coordinates: y from the top); a GUILayout
+// button, which has no rect here, when the host names its text (UnityHost.ClickGUI); a text field takes the typed text.
 using System;
 
 namespace UnityEngine
@@ -13,19 +15,24 @@ namespace UnityEngine
     {
         public static Color color { get; set; } = Color.white;
         public static Color contentColor { get; set; } = Color.white;
-        public static bool Button(Rect position, string text) { return false; }
+        public static bool Button(Rect position, string text)
+        {
+            Vector3 m = Input.mousePosition;
+            return Input.GetMouseButtonUp(0) && position.Contains(new Vector2(m.x, Screen.height - m.y));
+        }
         public static void Label(Rect position, string text) { }
         public static void Label(Rect position, string text, GUIStyle style) { }
         public static void Box(Rect position, string text) { }
         public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode) { }
-        public static string TextField(Rect position, string text) { return text; }
+        public static string TextField(Rect position, string text) { return text + Input.inputString.Replace("\r", ""); }
         public static Vector2 BeginScrollView(Rect position, Vector2 scrollPosition, Rect viewRect) { return scrollPosition; }
         public static void EndScrollView() { }
     }
 
     public static class GUILayout
     {
-        public static bool Button(string text, params GUILayoutOption[] options) { return false; }
+        internal static string s_Clicked;   // the button text the host clicked this frame
+        public static bool Button(string text, params GUILayoutOption[] options) { return text == s_Clicked; }
         public static void Label(string text, params GUILayoutOption[] options) { }
         public static void Space(float pixels) { }
         public static void FlexibleSpace() { }

@@ -48,6 +48,8 @@ namespace UnityEngine
             Coroutines.Clear();
             Time.Reset();
             Input.Reset();
+            Physics.Reset();
+            GUILayout.s_Clicked = null;
             Screen.Reset();
             Resources.Reset();
             Application.s_LoadedLevelName = "";
@@ -63,7 +65,7 @@ namespace UnityEngine
             for (int i = 0; i < count; i++) Frame(deltaTime);
         }
 
-        // One frame: time; Start; FixedUpdate; Update; coroutines; LateUpdate; engine components; end-of-frame
+        // One frame: time; Start; FixedUpdate; Update; coroutines; LateUpdate; OnGUI; engine components; end-of-frame
         // coroutines; deferred Destroy; pending level; input flags.
         public static void Frame(float deltaTime = 1f / 60f)
         {
@@ -82,6 +84,7 @@ namespace UnityEngine
                 Call("Update");
                 Coroutines.ResumeAfterUpdate();
                 Call("LateUpdate");
+                Call("OnGUI");
                 foreach (GameObject go in Object.s_GameObjects.ToArray())
                 {
                     if (go.m_Destroyed || !go.activeInHierarchy) continue;
@@ -100,6 +103,7 @@ namespace UnityEngine
                     SwitchLevel(level);
                 }
                 Input.EndFrame();
+                GUILayout.s_Clicked = null;
             }
             finally { s_InFrame = false; }
         }
@@ -108,6 +112,8 @@ namespace UnityEngine
         public static void SetMouse(Vector3 position, bool button0Down) { Input.SetMouse(position, button0Down); }
         public static void SetTouches(params Touch[] touches) { Input.SetTouches(touches); }
         public static void SetAcceleration(Vector3 acceleration) { Input.SetAcceleration(acceleration); }
+        // Names the GUILayout button the host clicks in the next frame's OnGUI.
+        public static void ClickGUI(string text) { GUILayout.s_Clicked = text; }
 
         static List<MonoBehaviour> LiveScripts()
         {

@@ -44,7 +44,7 @@ namespace Norlera.Tests
         /// The store scene: the billing service, the six screens, the five buy buttons on the main screen, a
         /// 'to store' button on each game's screen, back, re-download, the info label.
         /// </summary>
-        static STORE_UIManager StoreScene()
+        internal static STORE_UIManager StoreScene()
         {
             GameObject root = new GameObject("UIStore");
             root.SetActive(false);

@@ -44,6 +44,18 @@ namespace Norlera.Tests
             UnityHost.Frames(frames);
         }
 
+        /// <summary>Types the text on the host's keyboard, one key a frame, then one frame more (a selected field takes it).</summary>
+        public static void Type(string text)
+        {
+            foreach (char c in text)
+            {
+                UnityHost.SetKey((KeyCode)c, true);
+                UnityHost.Frame();
+                UnityHost.SetKey((KeyCode)c, false);
+            }
+            UnityHost.Frame();
+        }
+
         /// <summary>The boot scene's objects with an active profile holding the given gears.</summary>
         public static GameDataController BootWithProfile(int gears = 0, string name = "Ann")
         {
@@ -137,6 +149,9 @@ namespace Norlera.Tests
             root.SetActive(false);
             UISessionAchievements ui = root.AddComponent<UISessionAchievements>();
             ui.AchievementPrefab = AchievementPrefab();
+            ui.AchievementPrefab.transform.parent = Node("Prefabs", root).transform;   // a prefab asset is active: its clones wake
+            ui.AchievementPrefab.transform.parent.gameObject.SetActive(false);
+            ui.AchievementPrefab.SetActive(true);
             ui.GrpVictory = Node("GrpVictory", root).transform;
             ui.GrpMove = Node("GrpMove", root).transform;
             root.SetActive(true);

@@ -315,7 +315,7 @@ namespace Norlera.Controller
 			save.NumCherries += BE_SessionDataLevel.NumCherries;
 			save.NumBeeHits += BE_SessionDataLevel.NumBeeHits;
 			save.NumBolsterHits += BE_SessionDataLevel.NumBolsterHits;
-			save.NumBalloonPops += BE_SessionDataLevel.NumBeeHits;
+			save.NumBalloonPops += BE_SessionDataLevel.NumBalloonPops;
 			save.NumTireCuts += BE_SessionDataLevel.NumTireCuts;
 			save.NumCombo3 += BE_SessionDataLevel.NumCombo3;
 			save.NumCombo4 += BE_SessionDataLevel.NumCombo4;

@@ -280,9 +280,7 @@ namespace Norlera.Controller
                     },
                     {
                         AchievementId.ST_Finished, () => {
-                            // Multiplies one-based level and world numbers; 20 is reached only by
-                            // world 4 with level 5 or world 5 with level 4.
-                            return ((StompController.SelectedLevel + 1) * (StompController.SelectedWorld + 1) == 20);
+                            return ((StompController.SelectedLevel + 1) * (StompController.SelectedWorld + 1) == NumWorlds * NumLevelsPerWorld);
                         }
                     },
                 };
