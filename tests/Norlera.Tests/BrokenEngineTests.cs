@@ -37,6 +37,9 @@ namespace Norlera.Tests
             Assert.False(Find(menu, "TopScreens/03_T3/BtnNext").gameObject.activeSelf);
 
             Click(Find(menu, "TopScreens/00_Tutorial/BtnNext"));
+            Click(Find(menu, "TopScreens/01_T1/BtnPrev"));
+            Assert.False(menu.TopMenuHasPrev());
+            Click(Find(menu, "TopScreens/00_Tutorial/BtnNext"));
             Assert.True(menu.TopMenuHasPrev());
             Click(Find(menu, "TopScreens/01_T1/BtnSelect/00_Btn"), 40);
             Assert.Equal(1, BrokenEngineController.SelectedWorld);
@@ -61,12 +64,15 @@ namespace Norlera.Tests
         [Fact]
         public void TheTutorialKioskLoadsTheTutorialAndBackLeavesTheWorldThenTheMenu()
         {
-            BootWithProfile();
+            BrokenEngineController be = BootWithProfile().BrokenEngineController;
             BE_MenuManager menu = OpenMenu();
             Click(Find(menu, "TopScreens/00_Tutorial/BtnSelect/00_Btn"));
             Assert.Equal("BE_Tutorial", PassLoading());
+            Assert.Equal((1, 1), (BrokenEngineController.SelectedWorld, BrokenEngineController.SelectedLevel));
 
-            // Back from a level or the tutorial, the menu opens on the selected world's level grid.
+            // Back from a level, the menu opens on the level's world grid.
+            be.StartLevel(1, 2);
+            PassLoading();
             menu = OpenMenu();
             UnityHost.Frames(40);
             Assert.True(Find(menu, "DetailScreens/T1").gameObject.activeSelf);
@@ -76,7 +82,7 @@ namespace Norlera.Tests
             Click(Find(menu, "Buttons/BtnBack"));
             Assert.Equal("garden", PassLoading());
         }
-    
+
         static Level Play(BrokenEngineController be, int world, int level)
         {
             be.StartLevel(world, level);
@@ -123,9 +129,10 @@ namespace Norlera.Tests
             l.Touch(l.Balloon);
             UnityHost.Frames(15);
             l.Touch(l.Balloon.CSBalloon.GetChild(0));
+            Assert.False(l.Balloon.CSBalloon.parent.gameObject.activeSelf);
             l.Sting(l.Bee);
             float energy = BE_SessionDataLevel.EnergyMeter;
-            l.Hit(l.Obstacle.CSMain.GetChild(0).GetComponent<Collider>(), l.Body, 2f);
+            l.Hit(l.Branch, l.Body, 2f);
             Assert.Equal(BE_Twiggy.TwiggyState.Collided, l.Twiggy.CurrentState);
             Assert.Equal(energy - 10f, BE_SessionDataLevel.EnergyMeter, 3);
             UnityHost.Frames(70);
@@ -135,7 +142,10 @@ namespace Norlera.Tests
             Land(l);
             ushort total = BE_SessionDataLevel.TotalScore;
             Assert.Equal(70 + BE_SessionDataLevel.LifeScore, total);
-            Assert.Equal(total.ToString(), l.UI.UIVictory.UILblFinalScore.text);
+            BE_UIVictory victory = l.UI.UIVictory;
+            Assert.Equal(BE_SessionDataLevel.LifeScore.ToString(), victory.UILblLifeBonus.text);
+            Assert.Equal(total.ToString(), victory.UILblFinalScore.text);
+            Assert.True(victory.StarGlow.activeSelf);
             Assert.True(l.Next.gameObject.activeSelf);
             Click(l.Next);
             Assert.Equal("BE_T1_02", PassLoading());
@@ -151,16 +161,15 @@ namespace Norlera.Tests
             Assert.Equal("4 1 1 1", string.Join(" ", save.NumApples, save.NumCombo3, save.NumBalloonPops, save.NumBeeHits));
             Assert.Equal(1, DataController.Instance.GameData.AccountGlobalController.Gears());
         }
-    
+
         [Fact]
         public void EnergyLostToHitsEndsInADeathThatIsSavedAndTheDeathScreenOffersRestartAndMenu()
         {
             BrokenEngineController be = BootWithProfile().BrokenEngineController;
             Level l = Play(be, 1, 2);
-            Collider branch = l.Obstacle.CSMain.GetChild(0).GetComponent<Collider>();
-            l.Hit(branch, l.Propeller, 2f);
+            l.Hit(l.Branch, l.Propeller, 2f);
             Assert.Equal(BE_Twiggy.TwiggyState.BrokenEngine, l.Twiggy.CurrentState);
-            for (int i = 0; i < 6; i++) { l.Hit(branch, l.Body, 4f); UnityHost.Frame(); }
+            for (int i = 0; i < 6; i++) { l.Hit(l.Branch, l.Body, 4f); UnityHost.Frame(); }
             UnityHost.Frames(15);
             Assert.Equal(BE_Twiggy.TwiggyState.Dead, l.Twiggy.CurrentState);
             Assert.False(l.UI.DeathScreen.activeSelf);
@@ -182,7 +191,7 @@ namespace Norlera.Tests
             Assert.True(save.EnergyLost >= 100);
             Assert.Equal("0 0", be.World(1).Level(2).FinishedGames + " " + be.World(1).Level(2).Highscore);
         }
-    
+
         [Fact]
         public void TheTutorialRunsItsMissionsInOrderAndItsLastOneUnlocksTheFirstLevel()
         {
@@ -227,7 +236,7 @@ namespace Norlera.Tests
             be = BootTests.Boot().BrokenEngineController;
             Assert.True(be.World(1).Level(1).Unlocked);
         }
-    
+
         [Fact]
         public void UpgradesBoughtWithGearsInTheMenuChangePlay()
         {
@@ -255,14 +264,14 @@ namespace Norlera.Tests
             Assert.Equal(4, BE_PickupManager.Instance.MaxScoreCombo);
             Assert.Equal(50f, l.Twiggy.BoostFillRate);
             float energy = BE_SessionDataLevel.EnergyMeter;
-            l.Hit(l.Obstacle.CSMain.GetChild(0).GetComponent<Collider>(), l.Body, 2f);
+            l.Hit(l.Branch, l.Body, 2f);
             Assert.Equal(energy - 5f, BE_SessionDataLevel.EnergyMeter, 3);
             UnityHost.Frames(70);
             foreach (BE_Pickup apple in l.Apples) { l.Touch(apple.CS.GetChild(0)); UnityHost.Frames(15); }
             Assert.Equal(10 + 20 + 30 + 40, BE_SessionDataLevel.PickupScore);
             Assert.Equal(1u, BE_SessionDataLevel.NumCombo4);
         }
-    
+
         [Fact]
         public void AchievementsUnlockInPlayShowAreSavedAndListedInTheMenu()
         {
@@ -297,7 +306,7 @@ namespace Norlera.Tests
             Assert.Equal(11, rows.Length);
             Assert.Equal(2, System.Array.FindAll(rows, r => r.transform.FindChild("SprtCheck").GetComponent<UISprite>().enabled).Length);
         }
-    
+
         [Fact]
         public void TheDebugHelperUnlocksEveryWorldAndLevel()
         {
@@ -335,8 +344,7 @@ namespace Norlera.Tests
         {
             BrokenEngineController be = BootWithProfile().BrokenEngineController;
             Level l = Play(be, 1, 3);
-            Collider branch = l.Obstacle.CSMain.GetChild(0).GetComponent<Collider>();
-            for (int i = 0; i < 5; i++) { l.Hit(branch, l.Body, 3f); UnityHost.Frames(70); }
+            for (int i = 0; i < 5; i++) { l.Hit(l.Branch, l.Body, 3f); UnityHost.Frames(70); }
             Land(l);
             Assert.True(BE_SessionDataLevel.TotalScore < 50);
             Assert.Equal(BE_SessionDataLevel.TotalScore, be.World(1).Level(3).Highscore);

@@ -79,7 +79,7 @@ namespace Norlera.Tests
         }
 
         [Fact]
-        public void ATapWalksTheCharacterAndItemsInRangeShowRewardsTalkAndOpenDoors()
+        public void ATapWalksTheCharacterAndItemsInRangeShowRewardsAndOpenDoors()
         {
             RoomScene room = Walking(RoomId.Garden, Profile(9, AchievementId.BE_Tired));
             Vector3 target = new Vector3(4f, 0.5f, 8f);
@@ -99,14 +99,6 @@ namespace Norlera.Tests
             Click(room.Back, 40);
             Assert.Equal(TH_Controller.State.AdventureView, room.State);
             room.Contact(trophy.Trigger, false);
-
-            room.Reach(TH_TapItem.Twiggy);
-            room.Press(room.UI.Interact1);
-            Assert.Equal(TH_Controller.State.Conversation, room.State);
-            Assert.Equal("TH_GARDEN_MainChar", room.InfoText.key);
-            Click(room.Back, 40);
-            Assert.Equal(TH_Controller.State.AdventureView, room.State);
-            room.Contact(room.Items[TH_TapItem.Twiggy].Trigger, false);
             UnityHost.Frames(40);  // on the way to the door
 
             room.Reach(TH_TapItem.Door_Kitchen);
@@ -125,6 +117,7 @@ namespace Norlera.Tests
             RoomScene room = Walking(RoomId.Living);
             room.Reach(TH_TapItem.Stomp);
             room.Press(room.UI.Interact1);
+            Assert.Equal(TH_Controller.State.Conversation, room.State);
             Assert.Equal("TH_LIVING_MainChar", room.InfoText.key);
             Click(room.InfoButton, 30);
             Assert.Equal("ST_Menu", PassLoading());

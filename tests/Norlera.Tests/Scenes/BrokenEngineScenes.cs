@@ -81,8 +81,9 @@ namespace Norlera.Tests
             GameObject achievements = Node("Achievements", menu.DetailScreens.gameObject);
             achievements.AddComponent<BE_UIMenuDetailScreen>().Type = BE_MenuDetailScreens.Achievements;
             GameObject list = Node("AchievementList", achievements);
-            AchievementPrefab().transform.parent = list.transform;
-            list.transform.GetChild(0).name = "AchievementEntry";
+            GameObject entry = AchievementPrefab();
+            entry.name = "AchievementEntry";
+            entry.transform.parent = list.transform;
             list.AddComponent<UIAchievementList>();
             GameObject upgrades = Node("Upgrades", menu.DetailScreens.gameObject);
             upgrades.AddComponent<BE_UIMenuDetailScreen>().Type = BE_MenuDetailScreens.Upgrades;
@@ -127,10 +128,11 @@ namespace Norlera.Tests
             public BE_UIMenuAction Restart, Menu, Next, DeathRestart, DeathMenu;
             public Collider StartLanding;
             public BE_Pickup[] Apples;
-            public BE_Pickup Gear, Wrench;
+            public BE_Pickup Gear;
             public BE_Balloon Balloon;
             public BE_Bee Bee;
             public BE_Obstacle Obstacle;
+            public Collider Branch { get { return Obstacle.CSMain.GetChild(0).GetComponent<Collider>(); } }
             /// <summary>What the host physics sends to a bee that Twiggy's body flies into.</summary>
             public void Sting(BE_Bee bee)
             {
@@ -176,12 +178,7 @@ namespace Norlera.Tests
             return gears;
         }
 
-        static T[] Tweens<T>(GameObject go, int count = 1) where T : UITweener
-        {
-            T[] tweens = new T[count];
-            for (int i = 0; i < count; i++) tweens[i] = Tween<T>(go, 0);
-            return tweens;
-        }
+        static T[] Tweens<T>(GameObject go) where T : UITweener { return new[] { Tween<T>(go, 0) }; }
 
         /// <summary>
         /// Twiggy as the level prefab holds him: the mesh with its bones and clips under TS, the collision-space
@@ -307,14 +304,14 @@ namespace Norlera.Tests
         /// </summary>
         public static Level LevelScene()
         {
-            Level l = Build(true);
+            var l = new Level();
+            Build(l, true);
             UnityHost.Frame();
             return l;
         }
 
-        static Level Build(bool countdown)
+        static void Build(Level l, bool countdown)
         {
-            var l = new Level();
             MenuAudio();
             SessionAchievements();
             BE_World world = Node("World", null).AddComponent<BE_World>();
@@ -362,7 +359,6 @@ namespace Norlera.Tests
             l.StartLanding.isTrigger = true;
             l.Apples = new[] { Pickup("Pickup_Apple", 6f, 8f), Pickup("Pickup_Apple", 7f, 8f), Pickup("Pickup_Apple", 8f, 8f), Pickup("Pickup_Apple", 8f, 7f) };
             l.Gear = Pickup("Pickup_Gear", 9f, 7f);
-            l.Wrench = Pickup("Pickup_Wrench", 10f, 7f);
             l.Balloon = Balloon(12f, 5f);
             l.Bee = Bee(14f, 6f);
             l.Obstacle = Obstacle(16f, 6f);
@@ -404,6 +400,7 @@ namespace Norlera.Tests
             ui.UIShakeInstructions = shake.AddComponent<BE_UIShakeInstructions>();
             shake.SetActive(false);
             ui.UISpiderwebTutorial = Node("SpiderwebTutorial", hud);
+            ui.UISpiderwebTutorial.SetActive(false);
             ui.AudioToggle = Child<UIAudioToggle>("AudioToggle", hud);
             ui.MusicToggle = Child<UIMusicToggle>("MusicToggle", hud);
 
@@ -439,7 +436,6 @@ namespace Norlera.Tests
                 go.AddComponent<BE_StartTwiggyOnCountdown>();
             }
             hud.SetActive(true);
-            return l;
         }
 
         /// <summary>What the tutorial scene adds to a level: its manager, the tilt lesson and the missions.</summary>
@@ -468,8 +464,8 @@ namespace Norlera.Tests
         /// </summary>
         public static Tutorial TutorialScene()
         {
-            Level l = Build(false);
-            Tutorial t = new Tutorial { Twiggy = l.Twiggy, Body = l.Body, Propeller = l.Propeller, UI = l.UI, Boost = l.Boost, Apples = l.Apples };
+            var t = new Tutorial();
+            Build(t, false);
             GameObject root = Node("Tutorial", null);
             root.SetActive(false);
             BE_TutorialManager m = t.Manager = root.AddComponent<BE_TutorialManager>();
@@ -517,7 +513,7 @@ namespace Norlera.Tests
             BE_UICountDown count = t.Missions[0].gameObject.AddComponent<BE_UICountDown>();
             count.LblNumber = Label("LblNumber", t.Missions[0].gameObject);
             t.Missions[0].gameObject.AddComponent<BE_TutorialSuccesOnCountdown>().BtnStart = t.Start[0];
-            t.Missions[1].Pickups = new[] { l.Apples[0].gameObject };
+            t.Missions[1].Pickups = new[] { t.Apples[0].gameObject };
             t.Missions[1].gameObject.AddComponent<BE_TutorialSuccesOnScore>().TargetScore = 10;
             t.Missions[2].GoalY = 8f;
             root.SetActive(true);
