@@ -215,7 +215,7 @@ namespace Norlera.Tests
             Assert.True(t.Manager.MissionComplete.activeSelf);
             Assert.Equal(BE_Twiggy.TwiggyState.Sleep, t.Twiggy.CurrentState);
 
-            Click(t.Next);
+            Click(t.MissionNext);
             Assert.True(t.Missions[1].MissionInfo.activeSelf);
             Click(t.Start[1]);
             t.Touch(t.Apples[0].CS.GetChild(0));
@@ -223,7 +223,7 @@ namespace Norlera.Tests
             Assert.True(t.Manager.MissionComplete.activeSelf);
             Assert.False(be.World(1).Level(1).Unlocked);
 
-            Click(t.Next);
+            Click(t.MissionNext);
             Assert.True(t.Missions[2].MissionInfo.activeSelf);
             Assert.True(be.World(1).Unlocked && be.World(1).Level(1).Unlocked);
             Click(t.Start[2]);

@@ -445,7 +445,7 @@ namespace Norlera.Tests
             public BE_TutorialTilt Tilt;
             public BE_TutorialMission[] Missions;
             public UIButtonEvent[] Start;
-            public BE_UITutorialButton Next, Restart;
+            public BE_UITutorialButton MissionNext, MissionRestart;
         }
 
         static BE_UITutorialButton TutorialButton(string name, GameObject parent, BE_UITutorialButton.BtnType type)
@@ -472,9 +472,9 @@ namespace Norlera.Tests
             m.Goal = Node("Goal", root).transform;
             m.EvilGoal = Node("EvilGoal", root).transform;
             m.MissionComplete = Node("MissionComplete", root);
-            t.Next = TutorialButton("BtnNext", m.MissionComplete, BE_UITutorialButton.BtnType.Next);
+            t.MissionNext = TutorialButton("BtnNext", m.MissionComplete, BE_UITutorialButton.BtnType.Next);
             m.MissionFailed = Node("MissionFailed", root);
-            t.Restart = TutorialButton("BtnRestart", m.MissionFailed, BE_UITutorialButton.BtnType.Restart);
+            t.MissionRestart = TutorialButton("BtnRestart", m.MissionFailed, BE_UITutorialButton.BtnType.Restart);
             m.MissionComplete.SetActive(false);
             m.MissionFailed.SetActive(false);
             m.PauseScreen = Node("PauseScreen", root);
