@@ -80,7 +80,7 @@ namespace UnityEngine
                         if (!mb.m_Started && mb.m_Live && !mb.m_Destroyed) { mb.m_Started = true; any = true; mb.CallMessage("Start", null, false); }
                     if (!any) break;
                 }
-                Call("FixedUpdate");
+                if (Time.timeScale > 0) Call("FixedUpdate");   // no fixed step passes while time stands
                 Call("Update");
                 Coroutines.ResumeAfterUpdate();
                 Call("LateUpdate");
