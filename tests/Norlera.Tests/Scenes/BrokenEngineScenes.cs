@@ -27,19 +27,6 @@ namespace Norlera.Tests
             return t;
         }
 
-        /// <summary>A star as the prefab holds it: a texture and the three star materials, set to BE.</summary>
-        public static UIStar Star(GameObject parent)
-        {
-            GameObject go = Node("Star", parent);
-            go.AddComponent<UITexture>();
-            UIStar star = go.AddComponent<UIStar>();
-            star.InitialGameId = Norlera.Controller.EnchGameId.BE;
-            star.MatChocolate = new Material((Shader)null);
-            star.MatSilver = new Material((Shader)null);
-            star.MatGold = new Material((Shader)null);
-            return star;
-        }
-
         /// <summary>
         /// BE_Menu: the menu camera, the menu sounds, the four kiosks (tutorial, worlds 1-3) with their arrows and
         /// select buttons, the detail screens (achievements, upgrades, the three level grids), the menu buttons
@@ -100,7 +87,7 @@ namespace Norlera.Tests
                 Child<UILabel>("Lbl", Node("LevelScore", level));
                 Child<UILabel>("LblNew", level).gameObject.AddComponent<TweenScale>();
                 Child<UISprite>("Lock", level);
-                Star(level);
+                Star("Star", level, Norlera.Controller.EnchGameId.BE);
                 level.AddComponent<BE_UIMenuLevel>();
                 grid.AddComponent<BE_UIMenuLevelSelect>().LevelFirst = level;
             }
@@ -406,7 +393,7 @@ namespace Norlera.Tests
 
             GameObject v = Node("Victory", hud);
             BE_UIVictory victory = ui.UIVictory = v.AddComponent<BE_UIVictory>();
-            Star(Node("Stars", v));
+            Star("Star", Node("Stars", v), Norlera.Controller.EnchGameId.BE);
             victory.PSStars = Particles("PSStars", v);
             victory.Tween01_BGPickup = Tweens<TweenScale>(Node("BGPickup", v));
             victory.Tween02_LifeBonus = Tweens<TweenScale>(Node("LifeBonus", v));

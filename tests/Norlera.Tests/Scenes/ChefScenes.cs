@@ -51,9 +51,7 @@ namespace Norlera.Tests
             GameObject lblNew = Tweened<TweenAlpha>("LblNewParent", root).gameObject;
             Child<UILabel>("LblNew", lblNew);
             Child<UISprite>("Lock", root);
-            UIStar star = Node("Star", root).AddComponent<UITexture>().gameObject.AddComponent<UIStar>();
-            star.InitialGameId = EnchGameId.CH;
-            star.MatChocolate = Mat(); star.MatSilver = Mat(); star.MatGold = Mat();
+            Star("Star", root, EnchGameId.CH);
             root.AddComponent<CH_UIMenuLevel>();
             return root;
         }
@@ -399,9 +397,7 @@ namespace Norlera.Tests
             Child<UILabel>("LblNumCompleted", Node("GrpCompleted", victory));
             Child<UILabel>("LblHighscoreOthers", Node("HighscoreOthersParent", victory)).gameObject.AddComponent<UILabelShadow>();
             GameObject stars = Node("Stars", victory);
-            UIStar star = Child<UITexture>("Star", stars).gameObject.AddComponent<UIStar>();
-            star.InitialGameId = EnchGameId.CH;
-            star.MatChocolate = Mat(); star.MatSilver = Mat(); star.MatGold = Mat();
+            Star("Star", stars, EnchGameId.CH);
             Node("Glow", stars);
             Child<Animation>("NewHighscore", Node("AnchorRight", victory)).clip = new AnimationClip { name = "NewHighscore", length = 1 };
             GameObject buttons = Node("Buttons", victory);

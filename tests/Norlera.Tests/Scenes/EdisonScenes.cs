@@ -124,22 +124,9 @@ namespace Norlera.Tests
             lblNew.AddComponent<TweenScale>();
             Child<UILabel>("LblNew", lblNew);
             Child<UISprite>("Lock", b);
-            Star(b);
+            Star("Star", b, EnchGameId.ED);
             b.AddComponent<ED_UIMenuLevel>();
             return b;
-        }
-
-        /// <summary>A star showing Edison's star materials.</summary>
-        static UIStar Star(GameObject parent)
-        {
-            GameObject go = Node("Star", parent);
-            go.AddComponent<UITexture>();
-            UIStar star = go.AddComponent<UIStar>();
-            star.InitialGameId = EnchGameId.ED;
-            star.MatChocolate = new Material(Shader.Find("Unlit/Transparent"));
-            star.MatSilver = new Material(Shader.Find("Unlit/Transparent"));
-            star.MatGold = new Material(Shader.Find("Unlit/Transparent"));
-            return star;
         }
 
         /// <summary>A level's objects a test or runner drives.</summary>
@@ -412,7 +399,7 @@ namespace Norlera.Tests
             Localized("LblTime", score);
             Child<UILabel>("LblHighscoreOthers", Node("HighscoreOthersParent", v));
             GameObject stars = Node("Stars", v);
-            Star(stars);
+            Star("Star", stars, EnchGameId.ED);
             Node("Glow", stars);
             Child<Animation>("NewHighscore", Node("AnchorRight", v));
             l.Victory = v.AddComponent<ED_UIVictory>();

@@ -129,6 +129,17 @@ namespace Norlera.Tests
             return upgrades.transform.FindChild("UIUpgrade" + index + "/BtnBuy").GetComponent<UIButtonEvent>();
         }
 
+        /// <summary>A star as the prefabs hold it: a texture and its own three star materials, for the given game.</summary>
+        public static UIStar Star(string name, GameObject parent, EnchGameId game)
+        {
+            UIStar star = Child<UITexture>(name, parent).gameObject.AddComponent<UIStar>();
+            star.InitialGameId = game;
+            star.MatChocolate = new Material(Shader.Find("Unlit/Transparent"));
+            star.MatSilver = new Material(Shader.Find("Unlit/Transparent"));
+            star.MatGold = new Material(Shader.Find("Unlit/Transparent"));
+            return star;
+        }
+
         /// <summary>An achievement row as the prefab holds it (check, logo, title, info), kept inactive as a prefab.</summary>
         public static GameObject AchievementPrefab()
         {

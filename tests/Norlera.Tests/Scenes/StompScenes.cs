@@ -28,19 +28,6 @@ namespace Norlera.Tests
             return a;
         }
 
-        static Material StarMaterial() { return new Material(Shader.Find("Unlit/Transparent")); }
-
-        /// <summary>A star as the scenes hold it: a texture with the three star materials for Stomp.</summary>
-        static UIStar Star(GameObject parent)
-        {
-            GameObject go = Node("Star", parent);
-            go.AddComponent<UITexture>();
-            UIStar star = go.AddComponent<UIStar>();
-            star.InitialGameId = EnchGameId.ST;
-            star.MatChocolate = StarMaterial(); star.MatSilver = StarMaterial(); star.MatGold = StarMaterial();
-            return star;
-        }
-
         /// <summary>ST_Menu: the menu sounds, the three world pages of five level buttons, prev/next/back, and the
         /// upgrades and achievements detail screens.</summary>
         public static Menu StompMenu()
@@ -80,7 +67,7 @@ namespace Norlera.Tests
                     button.LblLevelNumber = Child<UILabel>("LblLevelNumber", level);
                     button.LblLevelScore = Child<UILabel>("LblLevelScore", level);
                     button.Lock = Child<UISprite>("Lock", level);
-                    button.Star = Star(level);
+                    button.Star = Star("Star", level, EnchGameId.ST);
                 }
             }
 
@@ -372,7 +359,7 @@ namespace Norlera.Tests
             Child<UILabel>("LblNumScore", Node("GrpScore", victory));
             Child<UILabel>("LblHighscoreOthers", Node("HighscoreOthersParent", victory));
             GameObject stars = Node("Stars", victory);
-            Star(stars).gameObject.AddComponent<TweenScale>();
+            Star("Star", stars, EnchGameId.ST).gameObject.AddComponent<TweenScale>();
             Node("Glow", stars).SetActive(false);
             Node("NewHighscore", Node("AnchorRight", victory)).AddComponent<Animation>().clip = new AnimationClip { name = "NewHighscore", length = 0.5f };
             ST_UIVictory v = lv.Screens.VictoryScreen = victory.AddComponent<ST_UIVictory>();

@@ -50,7 +50,7 @@ namespace Norlera.Tests
             row = Node("ScoreEntry", List<UIScoreList>(scores, "UIScoreList"));
             row.SetActive(false);
             foreach (string l in new[] { "LblLevelNum", "LblPlayerScore", "LblOtherScore", "LblOtherName" }) Child<UILabel>(l, row);
-            Star("UIStarPlayer", row); Star("UIStarOther", Node("GrpStarOther", row));
+            Star("UIStarPlayer", row, Norlera.Controller.EnchGameId.NONE); Star("UIStarOther", Node("GrpStarOther", row), Norlera.Controller.EnchGameId.NONE);
             row.AddComponent<UIScoreEntry>();
             GameTabs(scores);
             TR_Scores trs = scores.AddComponent<TR_Scores>();
@@ -123,12 +123,6 @@ namespace Norlera.Tests
             GameObject tabs = Node("GameTabs", screen);
             foreach (string g in new[] { "BE", "CH", "ED", "ST" }) Tab(Node("Tab_" + g, tabs));
             tabs.AddComponent<TR_GameTabs>();
-        }
-
-        static void Star(string name, GameObject parent)
-        {
-            UIStar star = Child<UITexture>(name, parent).gameObject.AddComponent<UIStar>();
-            star.MatChocolate = new Material(Shader.Find("Star")); star.MatSilver = new Material(Shader.Find("Star")); star.MatGold = new Material(Shader.Find("Star"));
         }
 
         // The puzzle screen: page buttons and label, the board of six slots (each with its trigger), the piece list
