@@ -3,6 +3,7 @@ using System.IO;
 using Norlera.Controller;
 using UnityEngine;
 using Xunit;
+using static Norlera.Tests.SceneParts;
 
 namespace Norlera.Tests
 {
@@ -12,25 +13,11 @@ namespace Norlera.Tests
         // The store's product ids (STORE_UIManager's PID_ constants), as the billing service reports them.
         const string PID_BE = "twiggy", PID_Pack = "full_game_pack";
 
-        static GameObject Child(GameObject parent, string name)
-        {
-            GameObject go = new GameObject(name);
-            go.transform.parent = parent.transform;
-            return go;
-        }
-
         static UILocalize LocalizedLabel(GameObject parent, string name)
         {
-            GameObject go = Child(parent, name);
+            GameObject go = Node(name, parent);
             go.AddComponent<UILabel>();
             return go.AddComponent<UILocalize>();
-        }
-
-        static UIButtonEvent Button(GameObject parent, string name)
-        {
-            GameObject go = Child(parent, name);
-            go.AddComponent<UISprite>();
-            return go.AddComponent<UIButtonEvent>();
         }
 
         // What UICamera does on a click; then the frames for the billing answer and the store's two ticks.
@@ -49,17 +36,17 @@ namespace Norlera.Tests
             GameObject root = new GameObject("UIStore");
             root.SetActive(false);
             STORE_UIManager store = root.AddComponent<STORE_UIManager>();
-            store.SK = Child(root, "GST_StoreKit").AddComponent<GST_StoreKit>();
-            store.MainScreen = Child(root, "Main");
-            store.ScreenED = Child(root, "ED");
-            store.ScreenST = Child(root, "ST");
-            store.ScreenCH = Child(root, "CH");
-            store.ScreenBE = Child(root, "BE");
-            store.ScreenWorking = Child(root, "Working");
-            store.ToStoreButtons = new[] { Button(store.ScreenED, "BtnToStore"), Button(store.ScreenST, "BtnToStore"),
-                Button(store.ScreenCH, "BtnToStore"), Button(store.ScreenBE, "BtnToStore") };
-            store.BackBtn = Button(root, "BtnBack");
-            store.ReDownloadBtn = Button(store.ScreenWorking, "BtnReDownload");
+            store.SK = Node("GST_StoreKit", root).AddComponent<GST_StoreKit>();
+            store.MainScreen = Node("Main", root);
+            store.ScreenED = Node("ED", root);
+            store.ScreenST = Node("ST", root);
+            store.ScreenCH = Node("CH", root);
+            store.ScreenBE = Node("BE", root);
+            store.ScreenWorking = Node("Working", root);
+            store.ToStoreButtons = new[] { Button("BtnToStore", store.ScreenED), Button("BtnToStore", store.ScreenST),
+                Button("BtnToStore", store.ScreenCH), Button("BtnToStore", store.ScreenBE) };
+            store.BackBtn = Button("BtnBack", root);
+            store.ReDownloadBtn = Button("BtnReDownload", store.ScreenWorking);
             store.LclStoreInfo = LocalizedLabel(store.ScreenWorking, "LblInfo");
             store.BuyAllBtn = BuyButton(store.MainScreen, STORE_UIBuyButton.BuyItem.Pack, out store.LblPricePack);
             store.BuyEDBtn = BuyButton(store.MainScreen, STORE_UIBuyButton.BuyItem.ED, out store.LblPriceED);
@@ -73,10 +60,10 @@ namespace Norlera.Tests
 
         static STORE_UIBuyButton BuyButton(GameObject parent, STORE_UIBuyButton.BuyItem item, out UILabel price)
         {
-            GameObject go = Child(parent, "Buy" + item);
-            Button(go, "Btn");
-            price = Child(Child(go, "LblParent"), "LblPrice").AddComponent<UILabel>();
-            Child(go, "SprtPurchased").AddComponent<UISprite>();
+            GameObject go = Node("Buy" + item, parent);
+            Button("Btn", go);
+            price = Node("LblPrice", Node("LblParent", go)).AddComponent<UILabel>();
+            Node("SprtPurchased", go).AddComponent<UISprite>();
             STORE_UIBuyButton button = go.AddComponent<STORE_UIBuyButton>();
             button.Item = item;
             return button;
@@ -93,7 +80,7 @@ namespace Norlera.Tests
         static STORE_UIManager OpenStore()
         {
             DataController.Instance.GameData.BrokenEngineController.StartLevel(1, 6);
-            Assert.Equal("store", SceneParts.PassLoading());
+            Assert.Equal("store", PassLoading());
             STORE_UIManager store = StoreScene();
             Click(store.ToStoreButtons[3]);
             return store;
@@ -105,10 +92,10 @@ namespace Norlera.Tests
             BrokenEngineController be = BootTests.Boot().BrokenEngineController;
 
             be.StartLevel(1, 5);
-            Assert.Equal("BE_T1_05", SceneParts.PassLoading());
+            Assert.Equal("BE_T1_05", PassLoading());
 
             be.StartLevel(1, 6);
-            Assert.Equal("store", SceneParts.PassLoading());
+            Assert.Equal("store", PassLoading());
             Assert.Equal(STORE_Screen.BE, STORE_UIManager.RequestedScreen);
             Assert.Equal(Scenes_Ench.BE_Menu, STORE_UIManager.ReturnScene);
         }
@@ -118,7 +105,7 @@ namespace Norlera.Tests
         {
             BootTests.Boot().CreateAccount(0, "Ann");
             DataController.Instance.GameData.BrokenEngineController.StartLevel(1, 6);
-            SceneParts.PassLoading();
+            PassLoading();
             STORE_UIManager store = StoreScene();
             Assert.True(Shows(store, store.ScreenBE));
 
@@ -131,7 +118,7 @@ namespace Norlera.Tests
             Assert.True(store.BuyBEBtn.Btn.enabled);
 
             Click(store.BackBtn);
-            Assert.Equal("BE_Menu", SceneParts.PassLoading());
+            Assert.Equal("BE_Menu", PassLoading());
         }
 
         [Fact]
@@ -164,7 +151,7 @@ namespace Norlera.Tests
             Assert.Equal(STORE_BuyManager.GEARS_SINGLE, data.AccountGlobalController.Gears(0));
             Assert.Equal(STORE_BuyManager.GEARS_SINGLE, data.AccountGlobalController.Gears(3));
             Click(store.BackBtn);
-            Assert.Equal("BE_Menu", SceneParts.PassLoading());
+            Assert.Equal("BE_Menu", PassLoading());
 
             // A restart: the flag and the gears are read back; the store reporting the purchase again gives nothing.
             UnityHost.Reset(DataFolder);
@@ -172,7 +159,7 @@ namespace Norlera.Tests
             Assert.True(STORE_BuyManager.Instance.BoughtBE);
             data.StompController.SetCurrentSelection(0, 3);
             GL_Loading.Instance.LoadScene(Scenes_Ench.ST_W1_04);
-            Assert.Equal("store", SceneParts.PassLoading());
+            Assert.Equal("store", PassLoading());
             store = StoreScene();
             GST_StoreKit.TestReportPurchase(PID_BE);
             Click(store.ToStoreButtons[1]);
@@ -182,7 +169,7 @@ namespace Norlera.Tests
 
             // A bought game's paid levels go where asked.
             data.BrokenEngineController.StartLevel(1, 6);
-            Assert.Equal("BE_T1_06", SceneParts.PassLoading());
+            Assert.Equal("BE_T1_06", PassLoading());
         }
 
         [Fact]
@@ -205,12 +192,12 @@ namespace Norlera.Tests
         {
             GameObject root = new GameObject("UIMenu");
             root.SetActive(false);
-            GameObject btn = Child(root, "StoreBtn");
-            Button(btn, "Btn");
+            GameObject btn = Node("StoreBtn", root);
+            Button("Btn", btn);
             UIStoreBtn storeBtn = btn.AddComponent<UIStoreBtn>();
             storeBtn.ScreenToLoad = screen;
-            GameObject lnk = Child(root, "StoreLink");
-            Child(lnk, "Lbl").AddComponent<UILabel>();
+            GameObject lnk = Node("StoreLink", root);
+            Node("Lbl", lnk).AddComponent<UILabel>();
             link = lnk.AddComponent<UIStoreLink>();
             link.ScreenToLoad = screen;
             root.SetActive(true);
@@ -222,14 +209,14 @@ namespace Norlera.Tests
         {
             BootTests.Boot().CreateAccount(0, "Ann");
             GL_Loading.Instance.LoadScene(Scenes_Ench.BE_Menu);
-            SceneParts.PassLoading();
+            PassLoading();
             UIStoreLink link;
             UIStoreBtn storeBtn = MenuStoreButtons(STORE_Screen.BE, out link);
             Assert.True(storeBtn.transform.GetChild(0).gameObject.activeSelf);
             Assert.False(link.transform.GetChild(0).gameObject.activeSelf);
 
             Click(storeBtn.GetComponentInChildren<UIButtonEvent>());
-            Assert.Equal("store", SceneParts.PassLoading());
+            Assert.Equal("store", PassLoading());
             Assert.Equal(STORE_Screen.BE, STORE_UIManager.RequestedScreen);
             Assert.Equal(Scenes_Ench.BE_Menu, STORE_UIManager.ReturnScene);
 
@@ -238,7 +225,7 @@ namespace Norlera.Tests
             GST_StoreKit.TestReportPurchase(PID_BE);
             Click(store.BuyBEBtn.Btn);
             Click(store.BackBtn);
-            Assert.Equal("BE_Menu", SceneParts.PassLoading());
+            Assert.Equal("BE_Menu", PassLoading());
             storeBtn = MenuStoreButtons(STORE_Screen.BE, out link);
             Assert.False(storeBtn.transform.GetChild(0).gameObject.activeSelf);
             Assert.True(link.transform.GetChild(0).gameObject.activeSelf);
@@ -300,7 +287,7 @@ namespace Norlera.Tests
             GameObject root = new GameObject("DownloadObb");
             root.SetActive(false);
             DownloadObb obb = root.AddComponent<DownloadObb>();
-            obb.LblMessage = Child(root, "LblMessage").AddComponent<UILabel>();
+            obb.LblMessage = Node("LblMessage", root).AddComponent<UILabel>();
             root.SetActive(true);
             return obb;
         }
