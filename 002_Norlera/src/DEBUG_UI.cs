@@ -230,11 +230,11 @@ public class DEBUG_UI : MonoBehaviour {
 		Log("Gears +" + amount + ", total = " + DATA.AccountGlobalController.Gears().ToString());
     }
     /// <summary>
-    /// Asks the store's billing for the pack (the store's "full_game_pack"), as the store's Buy All does; the
+    /// Asks the store's billing for the pack, as the store's Buy All does; the
     /// pack is granted only when billing reports the purchase.
     /// </summary>
     private void BuyAll() {
-        ((GST_StoreKit)FindObjectOfType(typeof(GST_StoreKit))).BuyProduct(gameObject, "BuyAllCB", "full_game_pack", 1);
+        ((GST_StoreKit)FindObjectOfType(typeof(GST_StoreKit))).BuyProduct(gameObject, "BuyAllCB", STORE_UIManager.PID_Pack, 1);
     }
     private void BuyAllCB(StoreKitCollection.StoreKitResponse response) {
         if (response.responseType == StoreKitCollection.eResponseType.purchaseSuccessful) {

@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 
 public class STORE_UIManager : MonoBehaviour {
-    private const string PID_Pack = "full_game_pack";
+    public const string PID_Pack = "full_game_pack";
     private const string PID_ED = "edison";
     private const string PID_BE = "twiggy";
     private const string PID_ST = "stomp";
