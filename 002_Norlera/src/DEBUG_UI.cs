@@ -234,7 +234,12 @@ public class DEBUG_UI : MonoBehaviour {
     /// pack is granted only when billing reports the purchase.
     /// </summary>
     private void BuyAll() {
-        ((GST_StoreKit)FindObjectOfType(typeof(GST_StoreKit))).BuyProduct(gameObject, "BuyAllCB", STORE_UIManager.PID_Pack, 1);
+        GST_StoreKit sk = (GST_StoreKit)FindObjectOfType(typeof(GST_StoreKit));
+        if(sk == null) {
+            Log("Buy All: no billing in this scene");
+            return;
+        }
+        sk.BuyProduct(gameObject, "BuyAllCB", STORE_UIManager.PID_Pack, 1);
     }
     private void BuyAllCB(StoreKitCollection.StoreKitResponse response) {
         if (response.responseType == StoreKitCollection.eResponseType.purchaseSuccessful) {

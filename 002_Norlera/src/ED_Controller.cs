@@ -223,6 +223,7 @@ public class ED_Controller : MonoBehaviour
 
 	void ToLevelSelect()
 	{
+		Time.timeScale = 1.0f;
 		GL_Loading.Instance.LoadScene(Scenes_Ench.ED_LevelSelection);
 	}
 	

@@ -97,6 +97,41 @@ namespace Norlera.Tests
         }
 
         [Fact]
+        public void AfterASwitchEachGamesAchievementsFollowTheActiveProfilesOwnSave()
+        {
+            GameDataController data = Boot();
+            System.Action reachTheGoals = () =>
+            {
+                SaveDataController.Instance.BrokenEngine().EnergyWon = 4000;    // 200 wrenches of 20
+                SaveDataController.Instance.Chef().TotalFliesKilled = 50;
+                SaveDataController.Instance.Edison().TotalHeadCrashes = 10;
+                for (int i = 0; i < 3; i++) data.StompController.Levels[i].Highscore = 100;
+            };
+            data.CreateAccount(0, "Fay");
+            data.BrokenEngineController.SetCurrentSelection(1, 1);
+            BrokenEngineScenes.LevelScene();                           // BE_Survive counts in its wrenches
+            reachTheGoals();
+            data.BrokenEngineController.StartLevel();
+            data.ChefController.StartLevel();
+            data.EdisonController.StartLevel();
+            data.StompController.StartLevel();
+
+            data.CreateAccount(1, "Gus");
+            var checks = new (System.Action<AchievementId> check, AchievementId id)[] {
+                (data.BrokenEngineController.CheckRealtimeAchievement, AchievementId.BE_Survive),
+                (data.ChefController.CheckRealtimeAchievement, AchievementId.CH_FlyKiller),
+                (data.EdisonController.CheckRealtimeAchievement, AchievementId.ED_CrashHead),
+                (data.StompController.CheckRealtimeAchievement, AchievementId.ST_CompleteThree),
+            };
+            foreach (var c in checks) c.check(c.id);
+            Assert.All(checks, c => Assert.False(data.AccountGlobalController.AchievementListController.Achievement(c.id).AchievementUnlocked()));
+
+            reachTheGoals();
+            foreach (var c in checks) c.check(c.id);
+            Assert.All(checks, c => Assert.True(data.AccountGlobalController.AchievementListController.Achievement(c.id).AchievementUnlocked()));
+        }
+
+        [Fact]
         public void ASlotThatDoesNotLoadIsFreeAndTheOthersStay()
         {
             GameDataController data = Boot();

@@ -201,6 +201,7 @@ namespace Norlera.Tests
             Tutorial t = TutorialScene();
             UnityHost.Frame();
             Assert.Equal(BE_Twiggy.TwiggyState.TutorialTilt, t.Twiggy.CurrentState);
+            Assert.Equal("Tilt right!", t.Tilt.GetComponentInChildren<UILabel>().text);
 
             t.Touch(t.Tilt.TiltTriggerRight);
             Assert.Equal("Tilt left!", t.Tilt.GetComponentInChildren<UILabel>().text);

@@ -30,7 +30,7 @@ namespace Norlera.Tests
         public void TheCheatPanelRewritesTheSaveAsItsKeysAndButtonsSayAndBuyAllBuysNothingUnpaid()
         {
             GameDataController data = BootWithProfile(gears: 7);
-            new GameObject("GST_StoreKit").AddComponent<GST_StoreKit>();
+            GST_StoreKit billing = new GameObject("GST_StoreKit").AddComponent<GST_StoreKit>();
             Cheats();
             AccountGlobalController acc = data.AccountGlobalController;
 
@@ -60,6 +60,10 @@ namespace Norlera.Tests
             UnityHost.Frames(2);
             Assert.False(STORE_BuyManager.Instance.BoughtPack);
             Assert.Equal(0, STORE_BuyManager.Instance.NumFreeGears);
+            Object.Destroy(billing.gameObject);                  // outside the store: no billing to ask
+            UnityHost.Frame();
+            ClickGUI("Buy All");
+            Assert.False(STORE_BuyManager.Instance.BoughtPack);
 
             ClickGUI("Delete Data");
             Assert.False(new GameDataController().AccountGlobalController.IsTaken(0));

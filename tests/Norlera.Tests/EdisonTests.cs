@@ -173,6 +173,11 @@ namespace Norlera.Tests
             Assert.Equal(total.ToString(), l.Find<UILabel>("GrpScore/LblNumTotal").text);
             Assert.Equal(l.Find<UIStar>("Stars/Star").MatChocolate, l.Find<UITexture>("Stars/Star").material);
             Assert.True(Shown(l.Victory.BtnNext.transform) && Shown(l.Victory.BtnRetry.transform) && Shown(l.Victory.BtnExit.transform));
+            Animation newHighscore = l.Find<Animation>("AnchorRight/NewHighscore");
+            for (int i = 0; i < 120 && !newHighscore.IsPlaying("NewHighscore"); i++) UnityHost.Frame();
+            Assert.True(newHighscore.IsPlaying("NewHighscore"));        // a new highscore, at the end of the reveal
+            UnityHost.Frames(70);
+            Assert.False(newHighscore.IsPlaying("NewHighscore"));
 
             SceneParts.Click(l.Victory.BtnNext.transform);
             Assert.Equal("ED_W1_02", SceneParts.PassLoading());
@@ -235,6 +240,18 @@ namespace Norlera.Tests
             Assert.True(Shown(l.Died));
             SceneParts.Click(l.Died.BtnExit.transform);
             Assert.Equal("ED_LevelSelection", SceneParts.PassLoading());
+
+            Load(0, 2);                                                 // ED_W1_03: Pause, Exit, then Back
+            l = Play();
+            SceneParts.Click(l.Hud.BtnPause);
+            SceneParts.Click(l.Pause.BtnExit.transform);
+            Assert.Equal("ED_LevelSelection", SceneParts.PassLoading());
+            EdisonScenes.Menu m = EdisonScenes.LevelSelection();
+            UnityHost.Frames(40);
+            Assert.Equal(5, m.LevelButtons.Length);
+            SceneParts.Click(m.Back, 40);
+            Assert.Equal(m.Cam.Targets[0].position, m.Cam.transform.position);
+            Assert.Empty(m.LevelButtons);
         }
 
         [Fact]

@@ -401,7 +401,7 @@ namespace Norlera.Tests
             GameObject stars = Node("Stars", v);
             Star("Star", stars, EnchGameId.ED);
             Node("Glow", stars);
-            Child<Animation>("NewHighscore", Node("AnchorRight", v));
+            Child<Animation>("NewHighscore", Node("AnchorRight", v)).clip = new AnimationClip { name = "NewHighscore", length = 1f };
             l.Victory = v.AddComponent<ED_UIVictory>();
             l.Victory.IsTutorial = tutorial;
             l.Victory.BtnNext = Button("BtnNext", next).gameObject;

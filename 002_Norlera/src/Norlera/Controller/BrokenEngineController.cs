@@ -205,11 +205,9 @@ namespace Norlera.Controller
 		// Call this to setup the checking functions.
 		public void StartLevel()
 		{
-			// Built once per controller; the closures capture the save loaded at this moment.
+			// Built once per controller; the closures read the active profile's save when they run.
 			if (null == m_AchievementsDict)
 			{
-				Norlera.Model.BrokenEngine be = SaveDataController.Instance.BrokenEngine();
-
 				m_AchCheckOnVictory = new List<AchievementId>{
 					AchievementId.BE_Lucky,
 					AchievementId.BE_GoldStars,
@@ -220,7 +218,7 @@ namespace Norlera.Controller
 					// Realtime
 					{ AchievementId.BE_Electric      , () => BE_SessionDataLevel.SmallestShockGateInterval <= .5f },
 					{ AchievementId.BE_BeesKiller    , () => BE_SessionDataLevel.NumBeeHits >= 4                  },
-					{ AchievementId.BE_Survive       , () => (float)be.EnergyWon/BE_PickupManager.Instance.WrenchEnergy >= 200f  },
+					{ AchievementId.BE_Survive       , () => (float)SaveDataController.Instance.BrokenEngine().EnergyWon/BE_PickupManager.Instance.WrenchEnergy >= 200f  },
 					{ AchievementId.BE_Arachnaphobia , () => BE_SessionDataLevel.NumSpiderwebsDestroyed >= 13   },
 					{ AchievementId.BE_Tired         , () => (SelectedWorld == 1 && SelectedLevel == 6 && BE_SessionDataLevel.NumTireCuts >= 2)  },
 					{ AchievementId.BE_FreeFall      , () => BE_SessionDataLevel.TimeBrokenEngine >= 10f },

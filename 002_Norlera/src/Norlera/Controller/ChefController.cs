@@ -225,13 +225,11 @@ namespace Norlera.Controller
         /// </summary>
         public void StartLevel()
         {
-            // Built once per instance. The lambdas capture the saveData object as it was fetched
-            // here, so Chef() called after an account switch is not seen by CH_Bonus or
-            // CH_FlyKiller.
+            // Built once per instance. CH_Bonus and CH_FlyKiller read the active profile's save
+            // when they run.
             if (m_AchievementsDict == null)
             {
                 #region Prepare info
-                Model.Chef saveData = SaveDataController.Instance.Chef();
                 #region End of level achievements
 
                 // Only these ids are checked in FinishedLevel. The other dictionary entries are
@@ -246,11 +244,11 @@ namespace Norlera.Controller
 
                 m_AchievementsDict = new Dictionary<AchievementId, Func<bool>>()
                 {
-                    {AchievementId.CH_Bonus,        ()=>{return (saveData.TotalBonusUsed + CH_SessionDataLevel.BonusUsed ) >= 50;} },
+                    {AchievementId.CH_Bonus,        ()=>{return (SaveDataController.Instance.Chef().TotalBonusUsed + CH_SessionDataLevel.BonusUsed ) >= 50;} },
                     {AchievementId.CH_Bouncer,      ()=>{return CH_SessionDataLevel.MaxBounces >= 5;} },
                     {AchievementId.CH_CrushRotten,  ()=>{return CH_SessionDataLevel.RottenSquashed >= 20;   } },
                     {AchievementId.CH_FlyKeeper,    ()=>{return CH_SessionDataLevel.MaxFliesAlive >= 10;     } },
-                    {AchievementId.CH_FlyKiller,    ()=>{return saveData.TotalFliesKilled >= 50;     } },
+                    {AchievementId.CH_FlyKiller,    ()=>{return SaveDataController.Instance.Chef().TotalFliesKilled >= 50;     } },
                     {AchievementId.CH_GoldCombo,    ()=>{return CH_SessionDataLevel.NumComboGold >= 2;    } },
                     {AchievementId.CH_Ricochet,     ()=>{return CH_SessionDataLevel.NumRicochets >= 3;   } },
 

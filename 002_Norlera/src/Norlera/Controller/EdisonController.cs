@@ -199,12 +199,11 @@ namespace Norlera.Controller
         /// </summary>
         public void StartLevel()
         {
-            // Built once. saveData is captured when this runs, so ED_CollectLeds and ED_CrashHead
-            // keep reading that object after an account switch.
+            // Built once. ED_CollectLeds and ED_CrashHead read the active profile's save when they
+            // run.
             if (m_AchievementsDict == null)
             {
                 #region Prepare info
-                Model.Edison saveData = SaveDataController.Instance.Edison();
                 #region End of level achievements
 
                 m_AchCheckOnVictory = new List<AchievementId>() {
@@ -229,8 +228,8 @@ namespace Norlera.Controller
                     }},
                     {AchievementId.ED_ComboLedA,       ()=>{return ED_SessionDataLevel.MaxCombo >= 5;} },
                     {AchievementId.ED_ComboLedB,       ()=>{return ED_SessionDataLevel.MaxCombo >= 10;} },
-                    {AchievementId.ED_CollectLeds,  ()=>{return saveData.TotalLedsLit >= 1000;   } },
-                    {AchievementId.ED_CrashHead,    ()=>{return saveData.TotalHeadCrashes >= 10;     } },
+                    {AchievementId.ED_CollectLeds,  ()=>{return SaveDataController.Instance.Edison().TotalLedsLit >= 1000;   } },
+                    {AchievementId.ED_CrashHead,    ()=>{return SaveDataController.Instance.Edison().TotalHeadCrashes >= 10;     } },
 
                     {AchievementId.ED_SlideEnemy,    ()=>{return true;     } },
                     {AchievementId.ED_KillEnemy,    ()=>{return true;    } },

@@ -175,14 +175,13 @@ namespace Norlera.Controller
         }
 
         /// <summary>
-        /// Builds the achievement checks once; the lambdas keep the save record and this instance
-        /// from the first call.
+        /// Builds the achievement checks once; the lambdas keep this instance and read the active
+        /// profile's save record when they run.
         /// </summary>
         public void StartLevel()
         {
             if (m_AchievementsDict == null)
             {
-                Stomp data = SaveDataController.Instance.Stomp();
                 StompController self = this;
 
                 // Only these are checked by FinishedLevel; the others are left to
@@ -216,13 +215,13 @@ namespace Norlera.Controller
                         AchievementId.ST_SweetTooth, () => {
                             // Adds the current run's candy because the stored total is only raised
                             // in FinishedLevel.
-                            return data.TotalCandyCollected + ST_SessionDataLevel.CandyScore >= 1000;
+                            return SaveDataController.Instance.Stomp().TotalCandyCollected + ST_SessionDataLevel.CandyScore >= 1000;
                         }
                     },
                     {
                         AchievementId.ST_CompleteThree, () => {
                             int levelComplete = 0;
-                            foreach (var lvl in data.Levels)
+                            foreach (var lvl in SaveDataController.Instance.Stomp().Levels)
                             {
                                 // Counts a level as complete only at a score of exactly 100.
                                 if (lvl.Highscore == 100)
@@ -233,6 +232,7 @@ namespace Norlera.Controller
                     },
                     {
                         AchievementId.ST_CompleteAll, () => {
+                            Stomp data = SaveDataController.Instance.Stomp();
                             int levelComplete = 0;
                             foreach (var lvl in data.Levels)
                             {
