@@ -109,9 +109,8 @@ namespace Norlera.Tests
             };
             data.CreateAccount(0, "Fay");
             data.BrokenEngineController.SetCurrentSelection(1, 1);
-            BrokenEngineScenes.LevelScene();                           // BE_Survive counts in its wrenches
+            BrokenEngineScenes.LevelScene();                           // its start builds the BE checks; BE_Survive counts in its wrenches
             reachTheGoals();
-            data.BrokenEngineController.StartLevel();
             data.ChefController.StartLevel();
             data.EdisonController.StartLevel();
             data.StompController.StartLevel();

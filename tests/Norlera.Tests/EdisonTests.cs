@@ -241,12 +241,16 @@ namespace Norlera.Tests
             SceneParts.Click(l.Died.BtnExit.transform);
             Assert.Equal("ED_LevelSelection", SceneParts.PassLoading());
 
-            Load(0, 2);                                                 // ED_W1_03: Pause, Exit, then Back
+            Edison.Level(0, 2).Unlocked = true;                         // ED_W1_03: Pause, Exit, then Back
+            EdisonScenes.Menu m = EdisonScenes.LevelSelection();
+            UnityHost.Frames(40);
+            SceneParts.Click(m.LevelButtons[2].GetComponentInChildren<UIButtonEvent>(), 3);
+            Assert.Equal("ED_W1_03", SceneParts.PassLoading());
             l = Play();
             SceneParts.Click(l.Hud.BtnPause);
             SceneParts.Click(l.Pause.BtnExit.transform);
             Assert.Equal("ED_LevelSelection", SceneParts.PassLoading());
-            EdisonScenes.Menu m = EdisonScenes.LevelSelection();
+            m = EdisonScenes.LevelSelection();
             UnityHost.Frames(40);
             Assert.Equal(5, m.LevelButtons.Length);
             SceneParts.Click(m.Back, 40);
