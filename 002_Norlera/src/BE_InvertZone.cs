@@ -18,6 +18,7 @@ public class BE_InvertZone : MonoBehaviour
 	private static float m_TiltLerpAmount;
 	private static float m_TiltStart;
 	private static UpdateHandler m_UpdateHandler;
+	private static int m_LastUpdateFrame = -1;
 	private static AnimateTiledTexture m_AnimatedTiledTexture;
 	[HideInInspector]
 	public static event System.Action TiltLerpFinishedEvent;
@@ -45,6 +46,11 @@ public class BE_InvertZone : MonoBehaviour
 
 	private void Update()
 	{
+		if ( m_LastUpdateFrame == Time.frameCount )
+		{
+			return;
+		}
+		m_LastUpdateFrame = Time.frameCount;
 		m_UpdateHandler.Update();
 	}
 
