@@ -748,6 +748,7 @@ public class BE_Twiggy : MonoBehaviour
                     }
                     else if(cd.GetComponent<BE_Projectile>() != null)
                     {
+                        propColl = true;
                         // A projectile that cannot break the engine still costs PropellerHitDamage
                         // energy on a propeller contact.
                         BE_SessionDataLevel.EnergyMeter -= PropellerHitDamage;

@@ -167,6 +167,17 @@ namespace Norlera.Tests
         {
             BrokenEngineController be = BootWithProfile().BrokenEngineController;
             Level l = Play(be, 1, 2);
+            // A projectile that cannot break the engine costs PropellerHitDamage once, however many
+            // propeller contacts its collision reports.
+            GameObject projectile = Node("Projectile", null);
+            projectile.SetActive(false);
+            projectile.AddComponent<BE_CollisionData>().CanStartBrokenEngine = false;
+            projectile.AddComponent<BE_Projectile>();
+            Collider shot = Child<SphereCollider>("Col", Node("CS", projectile));
+            float energy = BE_SessionDataLevel.EnergyMeter;
+            l.Twiggy.CS.SendMessage("OnCollisionEnter", new Collision(shot, Vector3.down,
+                new ContactPoint(l.Twiggy.CS.position, Vector3.up, l.Propeller, shot), new ContactPoint(l.Twiggy.CS.position, Vector3.left, l.Propeller, shot)));
+            Assert.Equal(energy - l.Twiggy.PropellerHitDamage, BE_SessionDataLevel.EnergyMeter, 3);
             l.Hit(l.Branch, l.Propeller, 2f);
             Assert.Equal(BE_Twiggy.TwiggyState.BrokenEngine, l.Twiggy.CurrentState);
             for (int i = 0; i < 6; i++) { l.Hit(l.Branch, l.Body, 4f); UnityHost.Frame(); }
