@@ -59,6 +59,7 @@ public class CH_Dough : MonoBehaviour
         if (m_Ingredient && m_Ingredient.Initialized)
         {
             m_Ingredient.BounceEvent -= BounceHandler;
+            m_Ingredient.TurnGoldEvent -= BounceHandler;
         }
     }
 
