@@ -207,7 +207,10 @@ public class CH_Fly : MonoBehaviour
 
 		// A fly ditched while carrying takes its ingredient down with it.
 		if (m_IngrCarrying!=null)
+		{
 			m_IngrCarrying.GetComponent<CH_PooledRigidbody>().Kill(gameObject);
+			m_IngrCarrying = null;
+		}
 	}
 
 	public CH_Ingredient FlyAwayWithIngredient(CH_IngredientData ingrData)
