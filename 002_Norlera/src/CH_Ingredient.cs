@@ -167,7 +167,12 @@ public class CH_Ingredient : MonoBehaviour
 
             // Child colliders are moved up to this object, presumably so collision contacts
             // resolve their parent to this ingredient.
+            List<Transform> children = new List<Transform>();
             foreach (Transform child in detailObj.transform)
+            {
+                children.Add(child);
+            }
+            foreach (Transform child in children)
             {
                 if (child.GetComponent<Collider>() != null)
                 {
