@@ -16,6 +16,7 @@ public class CH_InputManager : MonoBehaviour
 	private CH_Trampoline[] m_ActiveTrampolineFingers;
 	private LinkedList<CH_Trampoline> m_TrampolineLinkedList;
 	private List<CH_Pressable> m_PressedItems;
+	private List<int> m_PressedFingers;
 	public event Action<CH_Trampoline> CreatedTrampolineEvent;
 	public event Action DestroyedTrampolineEvent;
 	
@@ -25,6 +26,7 @@ public class CH_InputManager : MonoBehaviour
 		m_ActiveTrampolineFingers = new CH_Trampoline[MaxFingers];
 		m_TrampolineLinkedList = new LinkedList<CH_Trampoline>();
 		m_PressedItems = new List<CH_Pressable>();
+		m_PressedFingers = new List<int>();
 	}
 	private void OnDestroy()
 	{
@@ -50,16 +52,24 @@ public class CH_InputManager : MonoBehaviour
 				CH_Pressable pressedObj = rh.collider.GetComponent<CH_Pressable>();
 				pressedObj.InvokePressStart(fingerPos, fingerIndex);
 				m_PressedItems.Add(pressedObj);
+				m_PressedFingers.Add(fingerIndex);
 				break;
 			}
 		}
 	}
 	private void OnFingerUp(int fingerIndex, Vector2 fingerPos, float timeHeldDown)
 	{
-		// Every pressed item is told, and each one ignores fingers other than its own.
-		foreach (CH_Pressable item in m_PressedItems)
+		// Items pressed by this finger are told and dropped; destroyed items are dropped too.
+		for (int i = m_PressedItems.Count - 1; i >= 0; i--)
 		{
-			item.InvokePressEnd(fingerIndex);
+			CH_Pressable item = m_PressedItems[i];
+			bool destroyed = item == null;
+			if (!destroyed && m_PressedFingers[i] != fingerIndex)
+				continue;
+			m_PressedItems.RemoveAt(i);
+			m_PressedFingers.RemoveAt(i);
+			if (!destroyed)
+				item.InvokePressEnd(fingerIndex);
 		}
 	}
 	
