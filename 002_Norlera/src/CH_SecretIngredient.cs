@@ -21,10 +21,12 @@ public class CH_SecretIngredient : MonoBehaviour
 	private CH_PooledRigidbody m_PooledRigidbody;
 	
 	private float m_ScaleStep;
+	private Quaternion m_IconRotation;
 	
 	void Awake()
 	{
 		m_SprtIcon = base.transform.Find("Grp").Find("SprtIcon").GetComponent<UISprite>();
+		m_IconRotation = m_SprtIcon.transform.localRotation;
 		m_ColTransform = base.GetComponentInChildren<Collider>().transform;
 		
 		m_PoolComponent = GetComponent<PoolComponent>();
@@ -54,6 +56,9 @@ public class CH_SecretIngredient : MonoBehaviour
 		m_ScoreIndex = 0;
 		m_Shadow.enabled = true;
 		SetScale(StartScale);
+		m_Shadow.SprtShadow.alpha = 1f;
+		m_SprtIcon.alpha = 1f;
+		m_SprtIcon.transform.localRotation = m_IconRotation;
 	}
 	
 	void OnDisable()
