@@ -72,8 +72,9 @@ public class CH_Shadow : MonoBehaviour
 		UISprite outline = FindSprite(shadowObj.transform, "SprtOutline");
 		if (outline)
 		{
-			// Destroy is deferred to the end of the frame, but the name check below still skips
-			// the outline.
+			// Destroy is deferred to the end of the frame, so the outline is detached first to keep
+			// the search below from finding it.
+			outline.transform.parent = null;
 			Destroy(outline.gameObject);
 		}
 		SprtShadow = FindSprite(shadowObj.transform);
