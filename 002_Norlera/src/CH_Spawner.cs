@@ -334,11 +334,13 @@ public class CH_Spawner : MonoBehaviour
 		SetIngredientInGame(ingredient);
 
 		// set the game to handle events: after deactivate (getting rid of the item), remove it entirely, also out of the ingredient in game
+		Action enterPanHandler = null;
 		Action deactivateHandler = null;
 		deactivateHandler = () => {
 			// Removes itself because pooled objects are reused, so a handler from an earlier life
 			// does not run again.
 			pc.DeactivateEvent -= deactivateHandler;
+			ingredient.EnterPanEvent -= enterPanHandler;
 			
 			m_IngredientsInGame.Remove(ingredient);
 			// if the ingredient was neither rotten nor in the cooking pan
@@ -358,7 +360,6 @@ public class CH_Spawner : MonoBehaviour
 		};
 		
 		// decrement if ingredient enters pan
-		Action enterPanHandler = null;
 		enterPanHandler = () => {
 			// Fires once per life, since entering the pan ends its count.
 			ingredient.EnterPanEvent -= enterPanHandler;
