@@ -71,11 +71,7 @@ public class CH_Toaster : MonoBehaviour
         transform.SetLocalY(HiddenY);
     }
 
-    /// <summary>
-    /// Unity only calls a method named OnDisable, so this one is not run by the engine when the
-    /// component is disabled.
-    /// </summary>
-    private void OnDisbale()
+    private void OnDisable()
     {
         StopCoroutine("ToastLoop");
         StopCoroutine("Appear");
