@@ -67,6 +67,12 @@ public class CH_UIRecipe : MonoBehaviour
 	{
 		Ingredient last = CH_Recipe.Instance.Ingredients[0];
 
+		foreach(CH_UIIngredientSlot oldSlot in m_UIIngredients)
+		{
+			Destroy(oldSlot.gameObject);
+		}
+		m_UIIngredients.Clear();
+
 		m_IndexRowLookup = new List<int>(CH_Recipe.Instance.Ingredients.Length);
 
 		int rowIndex = 0;
