@@ -65,6 +65,6 @@ public class ED_NavBakeBuilder : MonoBehaviour {
 	}
 	
 	Vector3 BoxColliderWorldPosition (BoxCollider bc){
-		return bc.transform.position + bc.center; 	
+		return bc.transform.position + Vector3.Scale(bc.transform.lossyScale, bc.center); 	
 	}
 }
