@@ -53,15 +53,18 @@ public class ED_ScoreFeedbackManager : MonoBehaviour {
 				return m_ScoreFeedbackInstances[i];
 			}
 		}
-		// Returns null when every instance is showing. Callers then throw, so the pool must be
-		// large enough for the chain plus popups still fading out.
+		// Returns null when every instance is showing. ShowFeedback then shows no popup; the
+		// cash-in needs a free one, so the pool must be large enough for the chain plus popups
+		// still fading out.
 		return null;
 	}
 	
 	public void ShowFeedback (Vector3 position){
 		
 		ED_ScoreFeedback scoreFeedback = GetFreeInstance();
-		m_FeedbackQueue.Enqueue(scoreFeedback);
+		if (scoreFeedback != null){
+			m_FeedbackQueue.Enqueue(scoreFeedback);
+		}
 		// Keeps at most VisibleChainSize popups in the chain and fades the oldest one out.
 		if (m_FeedbackQueue.Count > VisibleChainSize){
 			ED_ScoreFeedback feedbackToHide = m_FeedbackQueue.Dequeue();
@@ -70,7 +73,9 @@ public class ED_ScoreFeedbackManager : MonoBehaviour {
 		int multiplier = m_ScoreManager.Multiplier;
 		bool multChanged = m_LastMultiplier != multiplier;
 		m_LastMultiplier = multiplier;
-		scoreFeedback.Show(position, m_ScoreManager.BaseScore, multiplier, multChanged);
+		if (scoreFeedback != null){
+			scoreFeedback.Show(position, m_ScoreManager.BaseScore, multiplier, multChanged);
+		}
         ED_AudioManager.Instance.LightOn.AS.Play();
         if (multChanged && multiplier > 1) {
             ED_AudioManager.Instance.PlayMultiplier(multiplier);
