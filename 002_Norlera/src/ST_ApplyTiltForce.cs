@@ -31,4 +31,11 @@ public class ST_ApplyTiltForce : MonoBehaviour
   void OnDisable ()
   {
   }
+
+  void OnDestroy ()
+  {
+    // When the scene unloads, the tilt force may be gone first.
+    if (ST_TiltForce.Instance)
+      ST_TiltForce.Instance.AddForceEvent -= ApplyTiltForceHandler;
+  }
 }
