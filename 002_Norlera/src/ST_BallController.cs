@@ -273,6 +273,9 @@ public class ST_BallController : MonoBehaviour
         // ScaleGlue follows the target's movement and scale. FrozenFollow under it gets its up
         // axis along the collision normal: LookAt aims forward along the normal, and the 90-degree
         // X turn swings up onto it. A random spin is added after that.
+        bool leavingFrozen = m_StateMachine.CurrentState == State.Frozen && targetState != State.Frozen;
+        if (leavingFrozen)
+            SwitchStateWithCheck(targetState);
         if (freezeTarget != null)
         {
             ScaleGlue.parent = freezeTarget;
@@ -291,8 +294,15 @@ public class ST_BallController : MonoBehaviour
             FrozenFollow.parent = null;
         }
         // The Frozen and Crushed enter handlers read ScaleGlue.parent, so the parenting above must
-        // happen before this switch.
-        SwitchStateWithCheck(targetState);
+        // happen before this switch. Leaving Frozen clears that parenting, so in that case the
+        // switch has already run and the follow update is added here.
+        if (leavingFrozen)
+        {
+            if (ScaleGlue.parent != null)
+                m_UpdateHandler += FrozenUpdate;
+        }
+        else
+            SwitchStateWithCheck(targetState);
     }
     /// <summary>
     /// Unfreeze ball.
@@ -395,7 +405,8 @@ public class ST_BallController : MonoBehaviour
                 float lerpVal = (lowestAngle - MaxFloorAngle) / m_DeltaSlopeFloor;
                 float maxUphillForce = Mathf.Lerp(1f, TiltForceAirMult, lerpVal);
                 UpdateForceOnASlope(maxUphillForce, ref inputForce);
-                SwitchStateWithCheck(State.OnASlope);
+                if (!m_JumpTimeoutActive)
+                    SwitchStateWithCheck(State.OnASlope);
             }
             else
             {
