@@ -143,6 +143,7 @@ public class TH_GameInfo : MonoBehaviour {
 	/// Queued entries are kept here. They play once the next Display restarts the coroutine.
 	/// </summary>
 	private void ButtonClickHandler () {
+		if (m_IsQueuePlaying) return;
 		m_Tween.Play(false);
 		m_LastKey = string.Empty;
 		m_IsQueuePlaying = false;
