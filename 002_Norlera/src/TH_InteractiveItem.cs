@@ -17,6 +17,7 @@ public class TH_InteractiveItem : MonoBehaviour {
 	private TH_Tappable m_Tappable;
 	private bool m_IsInRange;
 	private bool m_IsPaused;
+	private bool m_PausedInRange;
 
 	private event Action<TH_Tappable> m_InRangeEvent = (TH_Tappable obj) => {};
 	public event Action<TH_Tappable> InRangeEvent {
@@ -93,6 +94,7 @@ public class TH_InteractiveItem : MonoBehaviour {
 			return;
 
 		m_IsPaused = true;
+		m_PausedInRange = m_IsInRange;
 		if(InteractionCircle != null) {
 			InteractionCircle.SetActive(false);
 		}
@@ -108,8 +110,12 @@ public class TH_InteractiveItem : MonoBehaviour {
 		if(InteractionCircle != null) {
 			InteractionCircle.SetActive(true);
 		}
-		if(m_IsInRange)
-			m_UnPauseHighlightEvent(m_Tappable);
+		if(m_IsInRange) {
+			if(m_PausedInRange)
+				m_UnPauseHighlightEvent(m_Tappable);
+			else
+				m_InRangeEvent(m_Tappable);
+		}
 	}
 
 	/// <summary>
@@ -123,8 +129,7 @@ public class TH_InteractiveItem : MonoBehaviour {
 	}
 
 	void OnDisable() {
-		//reset when out of range
-		m_IsInRange = false;
+		//notify listeners as out of range; the range flag keeps tracking the trigger
 		// Fires even when the player was not in range, so listeners must tolerate an out-of-range
 		// event without a matching in-range one.
 		m_OutOfRangeEvent(m_Tappable);
