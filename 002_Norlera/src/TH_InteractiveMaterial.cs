@@ -134,6 +134,7 @@ public class TH_InteractiveMaterial : MonoBehaviour {
 	}
 
 	private void UpdateRim() {
+		Go.killAllTweensWithTarget(this);
 		// Force show keeps the rim on regardless of range or pause.
 		if((!m_RimPaused && m_RimEnabled) || m_ForceShow) {
 			SetMaterial(RimMat);
