@@ -20,6 +20,7 @@ public class TH_PuzzlePieceDing : MonoBehaviour {
 	float m_SqrRadius;
 	
 	bool m_Visible;
+	bool m_Collected;
 	float m_LoopTimer;
 
 	void Awake () {
@@ -92,6 +93,7 @@ public class TH_PuzzlePieceDing : MonoBehaviour {
 	}
 
 	void OnEnable() {
+		m_Collected = false;
 		var origin = transform.position;
 		RaycastHit groundhit;
 		// Looks for ground from 6 units above down to this object's height, then lays the shared
@@ -132,7 +134,8 @@ public class TH_PuzzlePieceDing : MonoBehaviour {
 	/// Touching this object's own collider collects it.
 	/// </summary>
 	void OnTriggerEnter(Collider other) {
-		if(enabled && other.tag == "Player") {
+		if(enabled && !m_Collected && other.tag == "Player") {
+			m_Collected = true;
 			m_UpdateHandler = () => { };
 
 			TH_AudioManager.Instance.PuzzlePieceFound.AS.Play();

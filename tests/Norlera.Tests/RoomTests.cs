@@ -486,6 +486,24 @@ namespace Norlera.Tests
             Assert.Null(ag.PuzzleController.PuzzlePieceAchieved());
         }
 
+        [Fact]
+        public void TouchingDingsPieceAgainBeforeItsAnimationEndsCollectsItOnce()
+        {
+            GameDataController data = Profile();
+            AccountGlobalController ag = data.AccountGlobalController;
+            Room(RoomId.Basement).ActivateMission(0);
+            foreach (PuzzlePieceController p in ag.PuzzleController.Pieces.Where(p => p.PuzzleIndex != 3 || p.PieceIndex < 3)) p.State = PuzzlePieceState.Placed;
+            RoomScene room = Walking(RoomId.Basement, data);
+            TH_PuzzlePieceDing ding = room.DingPieces[0];
+            room.Player.transform.position = new Vector3(0f, 0f, 26f);
+            room.Contact(ding.transform.parent.parent.FindChild("Piece0_TR"));
+            RoomScene.Wait(0.5f);
+            room.Contact(ding);
+            room.Contact(ding, false);
+            room.Contact(ding);
+            Assert.Single(Reread().AccountGlobalController.PuzzleController.GetPiecesByState(PuzzlePieceState.AvailableNew));
+        }
+
         [Theory]
         [InlineData(3, false, false, false)]
         [InlineData(4, true, true, false)]
