@@ -51,6 +51,7 @@ public class TH_UIInteract : MonoBehaviour {
 	}
 
 	public void Show (TH_Tappable tappable) {
+		StopAllCoroutines();
 		m_ReappearAs = tappable;
 		m_Grp.gameObject.SetActive(true);
 		if (m_Lcl != null) {

@@ -54,6 +54,7 @@ namespace UnityEngine
             return StartRoutine(Invoke(m, value) as IEnumerator, methodName);
         }
         public void StopCoroutine(string methodName) { Coroutines.Stop(this, methodName); }
+        public void StopAllCoroutines() { Coroutines.StopAll(this); }
 
         Coroutine StartRoutine(IEnumerator routine, string name)
         {
