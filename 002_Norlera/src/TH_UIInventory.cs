@@ -99,6 +99,8 @@ public class TH_UIInventory : MonoBehaviour {
 	private void Reassign () {
 		// Below step 4 nothing is rebuilt, and the clue list and open state stay as they were.
 		if (m_AGData == null || m_AGData.TutorialStep < DisplayInventoryOnTutorialStep) return;
+		SetClueHandlersEnabled(false);
+		foreach (TH_UIInventoryEntry iv in m_InvClues.Values) { iv.Go.SetActive(false); }
 		m_InvClues.Clear();
 		m_ClueXPos = 120f;
 		TryAddInvClue(RoomId.Garden);
