@@ -425,6 +425,10 @@ public class TH_UIManager : MonoBehaviour
 	/// </summary>
 	private void OnItemSelectHandler(TH_Tappable item)
 	{
+		if (item == null)
+		{
+			return;
+		}
 		switch (item.TapItem)
 		{
 		case TH_TapItem.ThunderView:
