@@ -12,7 +12,7 @@ public class Test_TwiggyAnimation : MonoBehaviour {
 
 	void Start () {
 		animation.Stop();
-		animation["fly"].wrapMode = WrapMode.LoopReverse;
+		animation["fly"].wrapMode = WrapMode.Loop;
 		animation["fly"].layer = 0;
 		animation.Play("fly");
 		animation["legs"].wrapMode = WrapMode.ClampForever;

@@ -3,8 +3,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    /// <summary>LoopReverse is not a Unity name; one test script of the game uses it, and here it loops like Loop.</summary>
-    public enum WrapMode { Default = 0, Once = 1, Loop = 2, ClampForever = 8, LoopReverse = 16 }
+    public enum WrapMode { Default = 0, Once = 1, Loop = 2, ClampForever = 8 }
 
     public class AnimationClip : Object
     {
