@@ -78,6 +78,7 @@ public class UISessionAchievements :MonoBehaviour
 		StopCoroutine ("CycleCR");
 
 		m_NumShowing =0 ;
+		m_CycleIndex =0 ;
 		m_Achievements =new List <UIAchievement >();
 
 		// GrpMove rests at y = ElementSpacing (20), the height each show chain returns to.
