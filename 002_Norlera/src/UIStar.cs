@@ -5,7 +5,7 @@ public class UIStar : MonoBehaviour
 {
     private StarType m_CurrentStar = StarType.None;
     /// <summary>
-    /// This field is static, so every star shares it. Each Awake resets it, so SetGameId reloads
+    /// This field is static, so every star shares it. Each Awake with an initial game id resets it, so SetGameId reloads
     /// the textures even when another star already set the same game.
     /// </summary>
     private static EnchGameId m_CurrentGameId = EnchGameId.NONE;
@@ -24,7 +24,8 @@ public class UIStar : MonoBehaviour
         m_TexStar = GetComponent<UITexture>();
 
         m_CurrentStar = InitialStar;
-        m_CurrentGameId = EnchGameId.NONE;
+        if (InitialGameId != EnchGameId.NONE)
+            m_CurrentGameId = EnchGameId.NONE;
 
         SetGameId(InitialGameId);
         UpdateStar();
@@ -55,6 +56,7 @@ public class UIStar : MonoBehaviour
 
             m_CurrentGameId = gameId;
         }
+        UpdateStar();
     }
 
     /// <summary>
