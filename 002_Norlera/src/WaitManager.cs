@@ -94,7 +94,7 @@ public class WaitManager : IgnoreTimeScale
 		// Read once per frame and shared by every wait that ignores the time scale. The others use
 		// Time.deltaTime, which Time.timeScale scales.
 		float realTimeDelta = UpdateRealTimeDelta();
-        foreach (Wait x in m_WaitList)
+        foreach (Wait x in m_WaitList.ToArray())
         {
 			if (x.Update (x.IgnoreTimeScale ? realTimeDelta : Time.deltaTime))
 			{
