@@ -7,6 +7,7 @@ public class TH_InteractiveIcon : MonoBehaviour {
 	private Transform m_Icon;
 
 	private GoTween m_ScaleLoop;
+	private GoTween m_HideTween;
 
 	void Awake () 
 	{	
@@ -42,6 +43,8 @@ public class TH_InteractiveIcon : MonoBehaviour {
 	}
 
 	private void InRangeHandler(TH_Tappable tappable) {
+		// A shrink still running would hide the icon when it completes.
+		if (m_HideTween != null) m_HideTween.destroy();
 
 		m_Icon.gameObject.SetActive(true);
 		Go.to(m_Icon, 0.3f, new GoTweenConfig().scale(1.0f, false).setEaseType( GoEaseType.BackOut).onComplete(
@@ -56,7 +59,7 @@ public class TH_InteractiveIcon : MonoBehaviour {
 		// The pulse is paused first so it does not fight the shrink tween over scale.
 		m_ScaleLoop.pause();
 
-		Go.to(m_Icon, 0.3f, new GoTweenConfig().scale(0.01f, false).setEaseType( GoEaseType.BackIn).onComplete(
+		m_HideTween = Go.to(m_Icon, 0.3f, new GoTweenConfig().scale(0.01f, false).setEaseType( GoEaseType.BackIn).onComplete(
 			(AbstractGoTween twn) => {
 			m_Icon.gameObject.SetActive(false);
 			}
