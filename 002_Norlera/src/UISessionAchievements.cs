@@ -235,9 +235,9 @@ public class UISessionAchievements :MonoBehaviour
 
 		// All victory rows go to index 0 and then to zero position, so they overlap. Only the row
 		// at m_CycleIndex is active.
-		foreach (AchievementController moo in m_FinalAchievements )
+		foreach (AchievementController achievement in m_FinalAchievements )
 		{
-			AddAchievement (moo ,0 );
+			AddAchievement (achievement ,0 );
 		}
 		if (m_Achievements .Count >0 )
 		{
