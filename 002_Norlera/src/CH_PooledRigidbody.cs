@@ -43,10 +43,8 @@ public class CH_PooledRigidbody : MonoBehaviour {
 			m_Colliders.Add(collider);
 		}
 		
-		Transform child;
-		foreach(Transform child_loopVariable in transform)
+		foreach(Transform child in transform)
 		{
-			child = child_loopVariable;
 			if (child.collider)
 			{
 				// Tap colliders stay out of the list so disabling physics does not also switch off

@@ -100,10 +100,8 @@ public class CH_Shadow : MonoBehaviour
 				return sprt;
 			}
 		}
-		Transform t;
-		foreach(Transform t_loopVariable in holder)
+		foreach(Transform t in holder)
 		{
-			t = t_loopVariable;
 			sprt = t.GetComponent<UISprite>();
 			if (sprt)
 			{
