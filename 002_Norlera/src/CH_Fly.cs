@@ -224,7 +224,7 @@ public class CH_Fly : MonoBehaviour
 		}
 		else
 		{
-			m_IngrCarrying = (CH_Ingredient) CH_Spawner.Instance.SpawnIngredientAt(ingrData, transform.position, Vector3.zero);
+			m_IngrCarrying = CH_Spawner.Instance.SpawnIngredientAt(ingrData, transform.position, Vector3.zero);
 			m_IngrCarrying.StartFollowing(transform);
 		}
 

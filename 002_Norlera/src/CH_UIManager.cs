@@ -223,7 +223,7 @@ public class CH_UIManager : MonoBehaviour
 	private void OnTimeChanged(int time)
 	{
 		int minutes = (int)(time / 60f);
-		int seconds = (int)(time - minutes * 60);
+		int seconds = time - minutes * 60;
 
 		LblTime.text = minutes.ToString("00") + ":" + seconds.ToString("00");
 

@@ -25,7 +25,7 @@ public class ED_DEBUG_Menu : MonoBehaviour
 	void Awake () 
 	{
         // Init class fields
-        m_EdisonController = (EdisonController)DataController.Instance.GameData.EdisonController;
+        m_EdisonController = DataController.Instance.GameData.EdisonController;
 
         // Unlock levels
 	    for (int i = 0; i < DEBUG_UnlockLevels.Length; i++)

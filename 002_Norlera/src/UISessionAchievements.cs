@@ -174,7 +174,7 @@ public class UISessionAchievements :MonoBehaviour
 
 	void AddAchievement (AchievementController controller ,int index )
 	{
-		UIAchievement achieveUI =(UIAchievement )(Instantiate (AchievementPrefab ) as GameObject ) .GetComponent <UIAchievement >();
+		UIAchievement achieveUI =(Instantiate (AchievementPrefab ) as GameObject ) .GetComponent <UIAchievement >();
 		achieveUI .transform .parent =GrpMove ;
 		achieveUI .transform .localScale =Vector3 .one ;
 		achieveUI .Create (controller );

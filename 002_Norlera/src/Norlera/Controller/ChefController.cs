@@ -183,7 +183,7 @@ namespace Norlera.Controller
         {
             // Flat index = day * NumLevels + level. For example, day 2 level 3 gives 2*5+3 = 13.
             // Out-of-range inputs are not checked and throw from the list indexer.
-            int pos = (int)(day * NumLevels + level);
+            int pos = day * NumLevels + level;
             return Levels[pos];
         }
 
@@ -340,7 +340,7 @@ namespace Norlera.Controller
         {
             List<ChefLevelController> tmp = new List<ChefLevelController>();
             // Takes the same flat day-major slice that Level(day, level) indexes.
-            int iStart = (int)dayIndex * NumLevels;
+            int iStart = dayIndex * NumLevels;
             for (int i = iStart; i < iStart + NumLevels; i++)
             {
                 tmp.Add(m_Levels[i]);

@@ -159,7 +159,7 @@ namespace Norlera.Controller
         public EdisonLevelController Level(int world, int level)
         {
             // Flat index = world * 5 + level. For example, world 1 level 2 gives 7.
-            int pos = (int)(world * NumLevelsPerWorld + level);
+            int pos = world * NumLevelsPerWorld + level;
             return Levels[pos];
         }
 
@@ -300,7 +300,7 @@ namespace Norlera.Controller
         public List<EdisonLevelController> LevelsOfWorld(int worldIndex)
         {
             List<EdisonLevelController> tmp = new List<EdisonLevelController>();
-            int iStart = (int)worldIndex * NumLevelsPerWorld;
+            int iStart = worldIndex * NumLevelsPerWorld;
             for (int i = iStart; i < iStart+NumLevelsPerWorld; i++)
             {
                 tmp.Add(m_Levels[i]);

@@ -673,7 +673,7 @@ namespace Norlera.Controller
             set
             {
                 StompLevel data = SaveDataController.Instance.StompLevel(m_World, m_Number);
-                data.Highscore = (ushort)value;
+                data.Highscore = value;
             }
         }
 
