@@ -60,7 +60,7 @@ namespace Norlera.Controller
 				// a named one.
 				string[] names = new string[5] { null, null, null, null, null };
 				
-				for (int i = 0; i < 5; ++i)
+				for (int i = 0; i < SaveDataController.MaxAccounts; ++i)
 				{
 					if (IsTaken(i))
 					{

@@ -353,7 +353,7 @@ namespace Norlera.Controller
 			BrokenEngineLevelController level = Level();
 			int hiAccId = -1;
 			int hiScore =  0;
-			for (int i = 0; i < 5; ++i)
+			for (int i = 0; i < SaveDataController.MaxAccounts; ++i)
 			{
 				if(!m_AccountGlobalController.IsTaken(i)) continue;
 				if (level.GetHighscore(i) > hiScore)

@@ -161,7 +161,7 @@ namespace Norlera.Controller
 		{
 			int bestScore = 0;
 			int bestAcc   = -1;
-			for (int i = 0; i < 5; ++i)
+			for (int i = 0; i < SaveDataController.MaxAccounts; ++i)
 			{
 				if (i != accId && DataController.Instance.GameData.AccountGlobalController.IsTaken(i))
 				{

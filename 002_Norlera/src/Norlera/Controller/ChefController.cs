@@ -385,7 +385,7 @@ namespace Norlera.Controller
             int topAcc = -1;
             int topScore = 0;
 
-            for (int i = 0; i < 5; i++)
+            for (int i = 0; i < SaveDataController.MaxAccounts; i++)
             {
                 //Take active score into consideration for unsaved
                 if (m_AccountGlobalController.IsTaken(i) && levelController.GetHighscore(i) > topScore)

@@ -258,7 +258,7 @@ namespace Norlera.Controller
             int maxScore = 0;
             int maxAccId = -1;
 
-            for (int i = 0; i < 5; i++)
+            for (int i = 0; i < SaveDataController.MaxAccounts; i++)
             {
                 // Skips the caller's own slot and empty slots among the fixed five.
                 if (i != accId && DataController.Instance.GameData.AccountGlobalController.IsTaken(i))

@@ -190,7 +190,7 @@ namespace Norlera.Controller {
             int bestScore = 0;
             int bestPickId = -1;
             // Scans account slots 0 to 4; the strict > keeps the lowest slot on ties.
-            for ( int i = 0; i < 5; ++i ) {
+            for ( int i = 0; i < SaveDataController.MaxAccounts; ++i ) {
                 if ( i != accId &&
                     DataController.Instance.GameData.AccountGlobalController.IsTaken( i ) ) {
 					int score = GetHighscore( i );

@@ -392,7 +392,7 @@ namespace Norlera.Controller
             int bestId = -1;
             int bestScore = 0;
 
-            for (int id = 0; id < 5; ++id)
+            for (int id = 0; id < SaveDataController.MaxAccounts; ++id)
             {
                 if (m_AccountGlobalController.IsTaken(id) &&
                     level.GetHighscore(id) > bestScore)
@@ -708,7 +708,7 @@ namespace Norlera.Controller
         {
             int bestScore = 0;
             int bestAcc = -1;
-            for (int i = 0; i < 5; ++i)
+            for (int i = 0; i < SaveDataController.MaxAccounts; ++i)
             {
                 if (i != accId && DataController.Instance.GameData.AccountGlobalController.IsTaken(i))
                 {
