@@ -35,7 +35,7 @@ namespace Norlera.Controller
 			data.PuzzlePieces = PuzzleController.Create();
 			data.PuzzleOrder  = new List<short>();
 			// Ten empty puzzle slots, each -1 until a piece is placed.
-			for (int i = 0; i < 10; ++i)
+			for (int i = 0; i < PuzzleController.NumPuzzles; ++i)
 			{
 				data.PuzzleOrder.Add(-1);
 			}

@@ -256,7 +256,7 @@ namespace Norlera.Controller
                     {AchievementId.CH_GoldStars,    ()=>{return GoldStars >= 35; } },
                     {AchievementId.CH_5Gold,        ()=>{return GoldStars >= 5; } },
 
-                    { AchievementId.CH_Finished, ()=>{return ((SelectedDay+1)*(SelectedLevel+1)) == 7*5; } },
+                    { AchievementId.CH_Finished, ()=>{return ((SelectedDay+1)*(SelectedLevel+1)) == NumDays*NumLevels; } },
                 };
                 #endregion
             }
@@ -527,7 +527,7 @@ namespace Norlera.Controller
         {
             List<ScoreEntryController> arrRet = new List<ScoreEntryController>();
 
-            for (int nLevel = 1; nLevel <= 5; nLevel++)
+            for (int nLevel = 1; nLevel <= NumLevels; nLevel++)
             {
                 arrRet.Add(GetScoreEntry(nWorld, nLevel));
             }
@@ -537,7 +537,7 @@ namespace Norlera.Controller
 
         public bool IsWorldValid(int nWorld)
         {
-            return nWorld > 0 && nWorld <= 7;
+            return nWorld > 0 && nWorld <= NumDays;
         }
 
         private ScoreEntryController GetScoreEntry(int nWorld, int nLevel)

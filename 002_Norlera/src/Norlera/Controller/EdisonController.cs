@@ -490,7 +490,7 @@ namespace Norlera.Controller
         {
             List<ScoreEntryController> arrRet = new List<ScoreEntryController>();
 
-            for (int nLevel = 1; nLevel <= 5; nLevel++)
+            for (int nLevel = 1; nLevel <= NumLevelsPerWorld; nLevel++)
             {
                 arrRet.Add(GetScoreEntry(nWorld, nLevel));
             }
@@ -500,7 +500,7 @@ namespace Norlera.Controller
 
         public bool IsWorldValid(int nWorld)
         {
-            return nWorld > 0 && nWorld <= 3;
+            return nWorld > 0 && nWorld <= NumWorlds;
         }
 
         private ScoreEntryController GetScoreEntry(int nWorld, int nLevel)

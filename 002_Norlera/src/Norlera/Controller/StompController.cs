@@ -509,7 +509,7 @@ namespace Norlera.Controller
         {
             List<ScoreEntryController> m_ScoreEntries = new List<ScoreEntryController>();
 
-            for (int nLevel = 1; nLevel <= 5; nLevel++)
+            for (int nLevel = 1; nLevel <= NumLevelsPerWorld; nLevel++)
             {
                 m_ScoreEntries.Add(GetScoreEntry(nWorld, nLevel));
             }
