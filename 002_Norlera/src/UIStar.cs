@@ -28,7 +28,6 @@ public class UIStar : MonoBehaviour
             m_CurrentGameId = EnchGameId.NONE;
 
         SetGameId(InitialGameId);
-        UpdateStar();
 		FixScale();
     }
 
