@@ -84,8 +84,8 @@ public class BE_MenuCamera : MonoBehaviour
 	public void SetRotatePos(int index)
 	{
 		// This is relative to the current yaw, not absolute. With index 2 and StepSize 45, the
-		// camera turns a further 90 degrees.
-		float offset = index * StepSize;
+		// camera turns a further 90 degrees to the right, as two RotateRight steps do.
+		float offset = index * -StepSize;
 
 		m_FromAngle = transform.rotation.eulerAngles.y;
 		m_TargetAngle = m_FromAngle + offset;

@@ -66,6 +66,9 @@ namespace Norlera.Tests
         {
             BrokenEngineController be = BootWithProfile().BrokenEngineController;
             BE_MenuManager menu = OpenMenu();
+            Click(Find(menu, "TopScreens/00_Tutorial/BtnNext"), 40);
+            float yawOnWorld1 = BE_MenuCamera.Instance.transform.rotation.eulerAngles.y;
+            Click(Find(menu, "TopScreens/01_T1/BtnPrev"), 40);
             Click(Find(menu, "TopScreens/00_Tutorial/BtnSelect/00_Btn"));
             Assert.Equal("BE_Tutorial", PassLoading());
             Assert.Equal((1, 1), (BrokenEngineController.SelectedWorld, BrokenEngineController.SelectedLevel));
@@ -76,6 +79,7 @@ namespace Norlera.Tests
             menu = OpenMenu();
             UnityHost.Frames(40);
             Assert.True(Find(menu, "DetailScreens/T1").gameObject.activeSelf);
+            Assert.Equal(yawOnWorld1, BE_MenuCamera.Instance.transform.rotation.eulerAngles.y, 1);  // faces world 1 as Next turned it
             Click(Find(menu, "Buttons/BtnBack"), 40);
             Assert.False(Find(menu, "DetailScreens/T1").gameObject.activeSelf);
             Assert.Equal(-1, BrokenEngineController.SelectedWorld);
