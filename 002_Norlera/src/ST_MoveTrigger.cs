@@ -140,9 +140,9 @@ public class ST_MoveTrigger : MonoBehaviour
                 if (m_IsActivateOnceActive)
                 {
                     // enable trigger
+                    m_IsActivateOnceActive = false;
                     if (m_IsVisual)
                     {
-                        m_IsActivateOnceActive = false;
                         m_OriginalCard.SetActive(true);
                         m_ActivateUsed.SetActive(false);
                     }

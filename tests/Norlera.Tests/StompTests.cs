@@ -181,6 +181,29 @@ namespace Norlera.Tests
             UnityHost.Frames(12);                                       // respawned 1.8 s after the kill
             Assert.True(Near(lv.Checkpoints[1].SpawnPoint.position, BallAt(lv)));
             Assert.Equal(new Vector3(30f, 0f, 0f), lv.Mover.transform.position);
+
+            // A once-card without particles that fired is rewound by the next reset, and re-armed: the reset after
+            // that finds it unfired and leaves its mover where it is.
+            GameObject card = Node("OnceCard", null);
+            card.SetActive(false);
+            card.AddComponent<BoxCollider>().isTrigger = true;
+            card.AddComponent<DualTrigger>();
+            ST_TriggerBallFilter filter = card.AddComponent<ST_TriggerBallFilter>();
+            ST_MoveTrigger once = card.AddComponent<ST_MoveTrigger>();
+            once.TriggerMode = ST_MoveTrigger.ST_TriggerMode.ActivateOnce;
+            ST_FlowControl lift = Child<ST_FlowControl>("Lift", null);
+            once.FlowControl = new[] { lift };
+            once.FilteredTrigger = filter;
+            card.SetActive(true);
+            UnityHost.Frame();
+            Contact(once, lv.Ball);
+            for (int i = 0; i < 2; i++)
+            {
+                lift.transform.position = new Vector3(0f, 4f, 0f);
+                Contact(lv.Kill, lv.Ball);
+                UnityHost.Frames(112);
+            }
+            Assert.Equal(new Vector3(0f, 4f, 0f), lift.transform.position);
         }
 
         [Fact]
