@@ -193,8 +193,7 @@ namespace Norlera.Tests
             ui.AddComponent<UICamera>();
             Add<HiResScreenShots>("HiResScreenShots");
             string dir = Path.Combine(Application.dataPath, "screenshots");
-            Directory.CreateDirectory(dir);
-            string[] before = Directory.GetFiles(dir);
+            string[] before = Directory.Exists(dir) ? Directory.GetFiles(dir) : new string[0];   // a missing folder is made
             Press((KeyCode)'k');
             string[] shots = Directory.GetFiles(dir).Except(before).OrderBy(f => f).ToArray();
             foreach (string f in shots) File.Delete(f);
