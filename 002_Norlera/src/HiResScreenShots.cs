@@ -102,7 +102,7 @@ public class HiResScreenShots : MonoBehaviour {
         screenShot.ReadPixels(new Rect(0, 0, resWidth, resHeight), 0, 0);
         byte[] bytes = screenShot.EncodeToPNG();
         string filename = Application.dataPath + "/screenshots/" + "screen_" + imageId + "_" + device.ToString() + "_" + orientation.ToString() + "_" + sAction + ".png";
-        System.IO.Directory.CreateDirectory(Application.dataPath + "/screenshots");
+        System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(filename));
         System.IO.File.WriteAllBytes(filename, bytes);
         Debug.Log(string.Format("Took screenshot to: {0}", filename));
     }

@@ -197,12 +197,13 @@ namespace Norlera.Tests
             card.SetActive(true);
             UnityHost.Frame();
             Contact(once, lv.Ball);
-            for (int i = 0; i < 2; i++)
-            {
-                lift.transform.position = new Vector3(0f, 4f, 0f);
-                Contact(lv.Kill, lv.Ball);
-                UnityHost.Frames(112);
-            }
+            lift.transform.position = new Vector3(0f, 4f, 0f);
+            Contact(lv.Kill, lv.Ball);
+            UnityHost.Frames(112);
+            Assert.Equal(Vector3.zero, lift.transform.position);
+            lift.transform.position = new Vector3(0f, 4f, 0f);
+            Contact(lv.Kill, lv.Ball);
+            UnityHost.Frames(112);
             Assert.Equal(new Vector3(0f, 4f, 0f), lift.transform.position);
         }
 
